@@ -1,0 +1,18 @@
+/*
+ * Holds the fixed permission-denied message for users who lack rights for an action, set once in
+ * the constructor.
+ */
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Britevex.Analiza.App.MVVM.ViewModels;
+
+public partial class AuditorViewModel : ObservableObject
+{
+    [ObservableProperty]
+    private string? _auditorMessage;
+
+    public AuditorViewModel()
+    {
+        AuditorMessage = "No tienes permisos suficientes para realizar esta acción. Si crees que esto es un error, por favor contacta al administrador del sistema para más información.";
+    }
+}

@@ -1,0 +1,5 @@
+namespace Britevex.Analiza.Prx.Domain.Abstractions.Repositories;
+public interface IDatalakeRepository
+{
+    Task ExecuteInsertsAsync(string queries);
+}

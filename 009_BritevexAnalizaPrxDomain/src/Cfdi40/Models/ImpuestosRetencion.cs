@@ -1,0 +1,16 @@
+namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models;
+
+public class ImpuestosRetencion
+{
+    public string Impuesto { get; private set; }
+    public decimal Importe { get; private set; }
+    public ImpuestosRetencion(dynamic nodoRetencion)
+    {
+        if (nodoRetencion == null)
+            return;
+
+        decimal.TryParse(nodoRetencion["Importe"]?.Value, out decimal importe);
+        Importe = importe;
+        Impuesto = nodoRetencion["Impuesto"]?.Value;
+    }
+}
