@@ -102,7 +102,7 @@ public partial class CfdiSyncService : ICfdiSyncService
             {
                 // Each page starts from the cursor's ClFecha, so the sweep only moves forward
                 // through the cursor updates made below.
-                items = await _client.GetPageAsync(rfc, licenseId, cursor.ClFecha, syncDate, _options.PageSize, directionValues);
+                items = await _client.GetPageAsync(rfc, licenseId, companyLink, fechaVinculacion, syncDate, direction, _options.PageSize, syncDate, cursor.ClFecha, null, cancellationToken);
             }
             catch (Exception ex)
             {

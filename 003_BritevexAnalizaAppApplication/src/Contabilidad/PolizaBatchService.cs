@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Britevex.Analiza.App.Application.ApiAnaliza;
 using Britevex.Analiza.App.Domain.Abstractions;
+using Britevex.Analiza.App.Domain.Datalake;
 using System.Collections.Generic;
 using Britevex.Analiza.App.Domain.Models.Polizas;
 using Microsoft.Extensions.Logging;
@@ -211,6 +212,27 @@ public class PolizaBatchService : IPolizaBatchService
         _cobertura.RegistrarLote(empresaGuid, uuids, descubrimiento, true, hasMore);
         _logger.LogInformation("[POLIZA_BATCH] Batch encolado en Outbox (BatchId {BatchId}, fila {Id}, hasMore {HasMore}). El drainer lo entregará.", fila.BatchId, fila.Id, envelope.HasMore);
         return DtoPolizaBatchEncolado.Ok(fila.Id);
+    }
+
+    /// <summary>
+    /// Encola el lote de un chunk del barrido del Datalake (<see cref="BuildAndEnqueueAsync"/>). Un lote retenido por
+    /// indeterminados lanza, para que el cursor del barrido no avance y el chunk se reintente completo.
+    /// </summary>
+    public async Task<DtoPolizaBatchEncolado> EncolarPolizaBatchAsync(
+        IReadOnlyList<CfdiUuidSyncData> chunk,
+        string empresaGuid,
+        string tenant,
+        string license,
+        string companyLink,
+        TipoPolizaBatch tipo,
+        CancellationToken cancellationToken = default)
+    {
+        var uuids = chunk.Select(c => c.TfdUuid).ToList();
+        var encolado = await BuildAndEnqueueAsync(empresaGuid, uuids, tenant, license, companyLink, true, cancellationToken);
+        if (encolado.HuboIndeterminados)
+            throw new InvalidOperationException(
+                $"Lote {tipo} de la empresa {empresaGuid} retenido: {encolado.Indeterminados} UUID(s) indeterminados ({string.Join(",", encolado.UuidsIndeterminados.Take(20))}).");
+        return encolado;
     }
 
 }

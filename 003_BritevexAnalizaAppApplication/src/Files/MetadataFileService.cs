@@ -60,7 +60,7 @@ public class MetadataFileService : IMetadataFileService
                 var repository = _unitOfWorkAnaliza.MetadataFileRepository;
 
                 // Usar FirstOrDefault en vez de SingleOrDefault para evitar excepciones cuando hay duplicados
-                var existingFile = (await repository.GetAsync(f => f.Hash == metadataFile.Hash, null, string.Empty, true)).FirstOrDefault();
+                var existingFile = (await repository.GetAsync(f => f.Hash == metadataFile.Hash, null, string.Empty, false)).FirstOrDefault();
 
                 if (existingFile != null)
                 {
@@ -81,6 +81,7 @@ public class MetadataFileService : IMetadataFileService
                         existingFile.TenantId = metadataFile.TenantId;
 
                     existingFile.Status = metadataFile.Status;
+                    existingFile.FileType = metadataFile.FileType;
 
                     existingFile.ErrorMessage = metadataFile.ErrorMessage;
 

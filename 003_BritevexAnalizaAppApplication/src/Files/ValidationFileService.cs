@@ -5,7 +5,6 @@ using Britevex.Analiza.App.Domain.Entities;
 using Britevex.GarbeDor.EvtBus.Abstractions;
 using Britevex.Analiza.App.Application.Events;
 using Microsoft.Extensions.Logging;
-using Britevex.Analiza.App.Domain.Abstractions.Mappers;
 using Britevex.Analiza.App.Domain.Enumerations;
 using Hangfire;
 using System.Linq.Expressions;
@@ -141,7 +140,7 @@ namespace Britevex.Analiza.App.Application.Files
                 return result.Message;
             }
             metafile.FileContent = result.Result.Item1;
-            metafile.FileType = Enum.Parse<FileType>( result.Result.Item2);
+            metafile.FileType = Enum.Parse<FileType>( result.Result.Item2, true);
 
             var res = GetValidator(metafile.FileType).ExecuteValidations(metafile, _loginUser.Companies);
 
@@ -179,7 +178,7 @@ namespace Britevex.Analiza.App.Application.Files
         ISATDocumentValidation GetValidator(FileType fileType) => fileType switch
         {
             FileType.XML => _cfdiValidation,
-            FileType.PDF => _anexo24Validation,
+            FileType.Anexo24 => _anexo24Validation,
             _ => _cfdiValidation
         };
 

@@ -1,3 +1,4 @@
+using Britevex.Analiza.App.Application.Synchronization;
 using Britevex.Analiza.App.Domain.Abstractions;
 using Microsoft.Extensions.Logging;
 using System.IO.Compression;
@@ -116,7 +117,7 @@ public class ZipAggregationService : IZipAggregationService
     /// <summary>
     /// Descarga chunks de manera paralela y los fusiona en un solo ZIP
     /// </summary>
-    public async Task<(Stream mergedZipStream, List<string> failedUuids)> DownloadAndMergeChunksAsync(
+    public async Task<(Stream MergedStream, List<string> FailedChunks)> DownloadAndMergeChunksAsync(
         IAddDocumentService addDocumentService,
         string guidEmpresa,
         List<List<string>> chunks,

@@ -5,7 +5,6 @@ using Britevex.Analiza.App.Application.Synchronization;
 using Britevex.Analiza.App.Domain.Dtos;
 using Britevex.Analiza.App.Domain.Entities;
 using Britevex.Analiza.App.Domain.Enums;
-using Britevex.Analiza.Prx.Domain.Entities;
 using Microsoft.Extensions.Logging;
 using System.Net.Http.Headers;
 using System.Runtime.InteropServices;

@@ -15,6 +15,19 @@ namespace Britevex.Analiza.App.Application.Synchronization;
 /// </summary>
 public partial class PendingSyncJobsWorker : IPendingSyncJobsWorker
 {
+    /// <summary>
+    /// Procesa un lote de la descarga JIT: crea en ADD el XML de cada UUID desde su URL prefirmada y actualiza la BD local
+    /// </summary>
+    private Task<List<DtoProgressUpdate>> ProcessJitBatchAsync(List<DownloadItem> items, DtoSyncJob job, int sincronizacionId, DtoAddCompany addCompany,
+        Dictionary<string, (int id, bool vigente)> uuidMap, Dictionary<string, string> addExistingDocsMap, HashSet<string> metadataOnlyUuids)
+        => ProcessBatchInParallelAsync(items, uuidMap, metadataOnlyUuids, addExistingDocsMap, job);
+
+    /// <summary>
+    /// Envía la verificación del resumen con ADD consultado en vivo contra el Datalake de la conciliación
+    /// </summary>
+    private Task SendLiveSummaryVerificationAsync(DtoSyncJob job, int sincronizacionId, SincronizacionSummary summary, DateTime startDate, DateTime endDate, DtoAddCompany addCompany)
+        => VerifyAndReportSummaryAsync(addCompany, startDate, endDate, job, summary);
+
     private async Task<List<DtoProgressUpdate>> ProcessBatchInParallelAsync(List<DownloadItem> items,
         Dictionary<string, (int Id, bool EsVigente)> uuidMap,
         HashSet<string> metadataOnlyUuids,
@@ -160,51 +173,45 @@ public partial class PendingSyncJobsWorker : IPendingSyncJobsWorker
                     }
                 });
 
-            // FASE 1.5: Subir archivos nuevos a todas_cfdis_comun en paralelo
-            // Cada operación de Sync usa contenedores scoped, por lo que son thread-safe
+            // FASE 1.5: Crear en ADD los archivos descargados, en paralelo
+            // Cada creación usa su propio scope (servicio ADD con su propio HttpClient), por lo que son thread-safe
             async ValueTask ProcessOneAsync((DownloadItem Item, Stream Stream, int LocalId, bool Vigente) downloadedItem, CancellationToken ct)
             {
                 try
                 {
-                    // Clonar stream para Gzip
-                    var gzipStreamCopy = new MemoryStream();
-                    downloadedItem.Stream.Position = 0;
-                    await downloadedItem.Stream.CopyToAsync(gzipStreamCopy, ct);
-                    downloadedItem.Stream.Position = 0;
-                    gzipStreamCopy.Position = 0;
-
                     // Resolver servicio scoped sin lock global
                     using var scope = _serviceProvider.CreateScope();
-                    var addService = scope.ServiceProvider.GetRequiredService<IAddService>();
-                    
-                    string chunkResultJson = await addService.SyncCompanyDocumentsStreamAsync(
-                        job.CompanyRfc,
-                        job.AddCompanyGuid,
-                        downloadedItem.Stream,
-                        gzipStreamCopy
-                    );
+                    var addDocumentService = scope.ServiceProvider.GetRequiredService<IAddDocumentService>();
+
+                    var created = (await addDocumentService.CreateDocumentsBatchAsync(
+                        job.CompanyInfo.AddCompanyGuid,
+                        new List<(string fileName, Stream content)> { ($"{downloadedItem.Item.Uuid}.xml", downloadedItem.Stream) }
+                    )).FirstOrDefault();
+
+                    if (created == null || !created.Success)
+                        throw new Exception(created?.ErrorMessage ?? "Fallo al crear en ADD");
 
                     // Encolar resultado en memoria compartida thread-safe
                     syncResults.Add(new DtoSyncResult
                     {
-                        LocalId = downloadedItem.LocalId,
+                        Id = downloadedItem.LocalId,
                         Uuid = downloadedItem.Item.Uuid,
-                        SyncStatus = chunkResultJson,
-                        EsEmitido = true
+                        Success = true,
+                        GuidDocument = created.GuidDocument,
+                        GuidCompany = job.CompanyInfo.AddCompanyGuid
                     });
 
                     progressUpdates.Add(new DtoProgressUpdate
                     {
                         Uuid = downloadedItem.Item.Uuid,
-                        Status = "COMPLETED",
+                        Status = "SUCCESS",
                         ErrorMessage = null,
                         ProcessedAt = DateTime.UtcNow,
                         Vigente = downloadedItem.Vigente,
-                        IdArchivoCargado = chunkResultJson
+                        IdArchivoCargado = null
                     });
 
                     downloadedItem.Stream.Dispose();
-                    gzipStreamCopy.Dispose();
                 }
                 catch (System.Exception ex)
                 {
@@ -285,10 +292,10 @@ public partial class PendingSyncJobsWorker : IPendingSyncJobsWorker
             _logger.LogInformation($"[SUMMARY_VERIFICATION_LIVE] Empresa ADD configurada: {addCompany.Rfc} - GUID: {addCompany.CompanyGuid}");
 
             // Las 4 llamadas son secuenciales
-            var docsEmitidosResponse = await addService.GetEmitidosAsync(startDate, endDate, statusFilter: null);
-            var docsRecibidosResponse = await addService.GetRecibidosAsync(startDate, endDate, statusFilter: null);
-            var docsCanceladosEmitidosResponse = await addService.GetCanceladosEmitidosAsync(startDate, endDate, statusFilter: null);
-            var docsCanceladosRecibidosResponse = await addService.GetCanceladosRecibidosAsync(startDate, endDate, statusFilter: null);
+            var docsEmitidosResponse = await addService.GetEmitidosAsync(startDate, endDate, tipoComprobante: null);
+            var docsRecibidosResponse = await addService.GetRecibidosAsync(startDate, endDate, tipoComprobante: null);
+            var docsCanceladosEmitidosResponse = await addService.GetCanceladosEmitidosAsync(startDate, endDate, tipoComprobante: null);
+            var docsCanceladosRecibidosResponse = await addService.GetCanceladosRecibidosAsync(startDate, endDate, tipoComprobante: null);
 
             var docsEmitidos = docsEmitidosResponse?.Documents ?? new List<Britevex.Analiza.App.Domain.Models.CommonDoc>();
             var docsRecibidos = docsRecibidosResponse?.Documents ?? new List<Britevex.Analiza.App.Domain.Models.CommonDoc>();

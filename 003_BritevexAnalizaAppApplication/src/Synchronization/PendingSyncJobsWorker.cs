@@ -185,7 +185,7 @@ namespace Britevex.Analiza.App.Application.Synchronization
                                 "FAILED",
                                 jobToProcess.CompanyInfo.Rfc,
                                 jobToProcess.CompanyInfo.LicenseId,
-                                failureReason: $"Empresa '{jobToProcess.CompanyInfo.CompanyName}' (GUID: {jobToProcess.CompanyInfo.AddCompanyGuid}) no está disponible en este Desktop. Este job requiere un Desktop que tenga esta empresa configurada en ADD.");
+                                reason: $"Empresa '{jobToProcess.CompanyInfo.CompanyName}' (GUID: {jobToProcess.CompanyInfo.AddCompanyGuid}) no está disponible en este Desktop. Este job requiere un Desktop que tenga esta empresa configurada en ADD.");
 
                             jobsFailed++;
                             continue;

@@ -4,7 +4,6 @@ using Britevex.Analiza.App.Domain.Dtos;
 using Britevex.Analiza.App.Domain.Entities;
 using Britevex.Analiza.App.Domain.Enumerations;
 using Britevex.Analiza.App.Domain.Models;
-using Britevex.Analiza.App.Domain.Utils;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;

@@ -104,6 +104,24 @@ namespace Britevex.Analiza.App.Application.Synchronization
             }
         }
 
+        /// <summary>
+        /// Marca como sincronizadas las diferencias de la sincronización con esos UUIDs (ya subidas a la nube)
+        /// </summary>
+        private async Task MarkDocumentsAsSyncedAsync(int sincronizacionId, List<string> uuids)
+        {
+            var uuidSet = new HashSet<string>(uuids, StringComparer.OrdinalIgnoreCase);
+            var diferencias = await _uowAnaliza.SincronizacionDocsRepository.GetDiferencesAsync(sincronizacionId);
+
+            foreach (var diferencia in diferencias.Where(d => d.TfdUuid != null && uuidSet.Contains(d.TfdUuid)))
+            {
+                var doc = await _uowAnaliza.SincronizacionDocsRepository.GetByIdAsync(diferencia.Id);
+                doc.Sincronizado = true;
+                await _uowAnaliza.SincronizacionDocsRepository.UpdateAsync(doc);
+            }
+
+            _logger.LogInformation($"[MARK_SYNCED] {uuidSet.Count} UUIDs marcados como sincronizados (SincronizacionId: {sincronizacionId})");
+        }
+
         private string GetMacAddress()
         {
             try

@@ -7,7 +7,7 @@ namespace Britevex.Analiza.App.Application.Synchronization;
 
 public partial class SynchronizationService : ISynchronizationService
 {
-    public async Task<Sincronizacion?> SynchronizeAsync(DateTime start, DateTime end, bool esAutomatica = false, string? datalakeRfc = null, string? jobId = null)
+    public async Task<Sincronizacion?> SynchronizeAsync(DateTime start, DateTime end, bool esAutomatica = false, string? datalakeRfc = null, string? jobId = null, bool dbOnly = false)
     {
         _logger.LogInformation("[SYNCHRONIZE] Iniciando SynchronizeAsync para período {Start:dd/MM/yyyy} - {End:dd/MM/yyyy}", start, end);
         if (_dtoAddcompany != null)
@@ -32,29 +32,30 @@ public partial class SynchronizationService : ISynchronizationService
                 return sincronizacion;
             }
         }
+        if (!string.IsNullOrEmpty(datalakeRfc)) _britevexDatalakeApiClient.SetDatalakeCompanyRfc(datalakeRfc);
         _logger.LogInformation("[SYNCHRONIZE] Obteniendo documentos de Datalake y ADD...");
         _logger.LogInformation("[SYNC_ADD_CHECK] ========== CONSULTANDO DATALAKE Y ADD PARA CONCILIACIÓN ==========");
-        var docsDatalake = await GetDocsAsync(start, end, sincronizacion, (ini) => _datalakeService.GetDocsAsync(ini, end, datalakeRfc!, true, true), "DATALAKE", isEmitidos: true, isVigente: true);
-        var docsDatalakeRecibidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _datalakeService.GetDocsAsync(ini, end, datalakeRfc!, false, true), "DATALAKE", isEmitidos: false, isVigente: true);
+        var docsDatalake = await GetDocsAsync(start, end, sincronizacion, (tipo) => _britevexDatalakeApiClient.GetEmitidosXTipoComprobanteAsync(start, end, tipo), "DATALAKE", esEmitido: true, esVigente: true);
+        var docsDatalakeRecibidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _britevexDatalakeApiClient.GetRecibidosXTipoComprobanteAsync(start, end, tipo), "DATALAKE", esEmitido: false, esVigente: true);
         _logger.LogInformation("[SYNC_DATALAKE_CANCELADOS] Consultando CANCELADOS EMITIDOS del Datalake...");
-        var docsDatalakeCanceladosEmitidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _datalakeService.GetDocsAsync(ini, end, datalakeRfc!, true, false), "DATALAKE", isEmitidos: true, isVigente: false);
+        var docsDatalakeCanceladosEmitidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _britevexDatalakeApiClient.GetCanceladosXTipoComprobanteAsync(start, end, tipo, true), "DATALAKE", esEmitido: true, esVigente: false);
         _logger.LogInformation("[SYNC_DATALAKE_CANCELADOS] ✅ CANCELADOS EMITIDOS DATALAKE obtenidos: {Count} detalles", docsDatalakeCanceladosEmitidos.Count);
         _logger.LogInformation("[SYNC_DATALAKE_CANCELADOS]    - Ingresos: {Ingresos}, Egresos: {Egresos}, Pagos: {Pagos}, Nóminas: {Nominas}", docsDatalakeCanceladosEmitidos.Sum(d => d.Ingresos), docsDatalakeCanceladosEmitidos.Sum(d => d.Egresos), docsDatalakeCanceladosEmitidos.Sum(d => d.Pagos), docsDatalakeCanceladosEmitidos.Sum(d => d.Nominas));
         _logger.LogInformation("[SYNC_DATALAKE_CANCELADOS] Consultando CANCELADOS RECIBIDOS del Datalake...");
-        var docsDatalakeCanceladosRecibidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _datalakeService.GetDocsAsync(ini, end, datalakeRfc!, false, false), "DATALAKE", isEmitidos: false, isVigente: false);
+        var docsDatalakeCanceladosRecibidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _britevexDatalakeApiClient.GetCanceladosXTipoComprobanteAsync(start, end, tipo, false), "DATALAKE", esEmitido: false, esVigente: false);
         _logger.LogInformation("[SYNC_DATALAKE_CANCELADOS] ✅ CANCELADOS RECIBIDOS DATALAKE obtenidos: {Count} detalles", docsDatalakeCanceladosRecibidos.Count);
         _logger.LogInformation("[SYNC_DATALAKE_CANCELADOS]    - Ingresos: {Ingresos}, Egresos: {Egresos}, Pagos: {Pagos}, Nóminas: {Nominas}", docsDatalakeCanceladosRecibidos.Sum(d => d.Ingresos), docsDatalakeCanceladosRecibidos.Sum(d => d.Egresos), docsDatalakeCanceladosRecibidos.Sum(d => d.Pagos), docsDatalakeCanceladosRecibidos.Sum(d => d.Nominas));
         _logger.LogInformation("[SYNC_ADD_CHECK] 1/4 - Consultando EMITIDOS de ADD...");
-        var docsAddEmitidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _uowAdd.DocumentoRepository.GetDocsAsync(ini, end, true, true), "ADD", isEmitidos: true, isVigente: true);
+        var docsAddEmitidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _addService.GetEmitidosAsync(start, end, tipo), "ADD", esEmitido: true, esVigente: true);
         _logger.LogInformation("[SYNC_ADD_CHECK] ✅ EMITIDOS ADD obtenidos: {Count} documentos", docsAddEmitidos.Count);
         _logger.LogInformation("[SYNC_ADD_CHECK] 2/4 - Consultando RECIBIDOS de ADD...");
-        var docsAddRecibidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _uowAdd.DocumentoRepository.GetDocsAsync(ini, end, false, true), "ADD", isEmitidos: false, isVigente: true);
+        var docsAddRecibidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _addService.GetRecibidosAsync(start, end, tipo), "ADD", esEmitido: false, esVigente: true);
         _logger.LogInformation("[SYNC_ADD_CHECK] ✅ RECIBIDOS ADD obtenidos: {Count} documentos", docsAddRecibidos.Count);
         _logger.LogInformation("[SYNC_ADD_CHECK] 3/4 - Consultando CANCELADOS EMITIDOS de ADD...");
-        var docsAddCanceladosEmitidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _uowAdd.DocumentoRepository.GetDocsAsync(ini, end, true, false), "ADD", isEmitidos: true, isVigente: false);
+        var docsAddCanceladosEmitidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _addService.GetCanceladosEmitidosAsync(start, end, tipo), "ADD", esEmitido: true, esVigente: false);
         _logger.LogInformation("[SYNC_ADD_CHECK] ✅ CANCELADOS EMITIDOS ADD obtenidos: {Count} documentos", docsAddCanceladosEmitidos.Count);
         _logger.LogInformation("[SYNC_ADD_CHECK] 4/4 - Consultando CANCELADOS RECIBIDOS de ADD...");
-        var docsAddCanceladosRecibidos = await GetDocsAsync(start, end, sincronizacion, (ini) => _uowAdd.DocumentoRepository.GetDocsAsync(ini, end, false, false), "ADD", isEmitidos: false, isVigente: false);
+        var docsAddCanceladosRecibidos = await GetDocsAsync(start, end, sincronizacion, (tipo) => _addService.GetCanceladosRecibidosAsync(start, end, tipo), "ADD", esEmitido: false, esVigente: false);
         _logger.LogInformation("[SYNC_ADD_CHECK] ✅ CANCELADOS RECIBIDOS ADD obtenidos: {Count} documentos", docsAddCanceladosRecibidos.Count);
         int totaldatalake = docsDatalake.Count + docsDatalakeRecibidos.Count + docsDatalakeCanceladosEmitidos.Count + docsDatalakeCanceladosRecibidos.Count;
         int totalAdd = docsAddEmitidos.Count + docsAddRecibidos.Count + docsAddCanceladosEmitidos.Count + docsAddCanceladosRecibidos.Count;

@@ -1,10 +1,8 @@
-using Britevex.Analiza.App.Application.Common.Exceptions;
 using Britevex.Analiza.App.Application.Specifications.Synchronization;
 using Britevex.Analiza.App.Domain.Abstractions;
 using Britevex.Analiza.App.Domain.Abstractions.Data;
 using Britevex.Analiza.App.Domain.Entities;
 using Britevex.Analiza.App.Domain.Models;
-using Britevex.Analiza.App.Domain.Models.Datalake;
 using Britevex.Analiza.App.Domain.Dtos;
 using Microsoft.Extensions.Logging;
 using System.Net.Http;
@@ -26,6 +24,9 @@ public partial class SynchronizationService : ISynchronizationService
     private readonly IZipAggregationService _zipAggregationService;
 
     private DtoAddCompany _dtoAddcompany;
+
+    // Tipos de comprobante que se concilian: Ingresos, Egresos, Pagos y Nóminas
+    private static readonly List<string> TiposComprobantes = new() { "I", "E", "P", "N" };
 
     public SynchronizationService(
         IAddService addService

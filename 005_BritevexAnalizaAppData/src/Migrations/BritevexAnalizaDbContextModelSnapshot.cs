@@ -17,6 +17,46 @@ namespace Britevex.Analiza.App.Data.Migrations
 #pragma warning disable 612, 618
             modelBuilder.HasAnnotation("ProductVersion", "9.0.0");
 
+            modelBuilder.Entity("Britevex.Analiza.App.Domain.Entities.CfdiSyncCursor", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("INTEGER");
+
+                    b.Property<DateTime?>("ClFecha")
+                        .HasColumnType("TEXT");
+
+                    b.Property<DateTime>("CreatedAt")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Direccion")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("EmpresaGuid")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<DateTime>("FechaVinculacion")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("License")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Tenant")
+                        .HasColumnType("TEXT");
+
+                    b.Property<DateTime?>("UpdatedAt")
+                        .HasColumnType("TEXT");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("EmpresaGuid", "Direccion")
+                        .IsUnique();
+
+                    b.ToTable("CfdiSyncCursor", (string)null);
+                });
+
             modelBuilder.Entity("Britevex.Analiza.App.Domain.Entities.IntegrationFile", b =>
                 {
                     b.Property<string>("Hash")
@@ -30,7 +70,6 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("TEXT");
 
                     b.Property<string>("LicenseId")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Name")
@@ -49,34 +88,27 @@ namespace Britevex.Analiza.App.Data.Migrations
             modelBuilder.Entity("Britevex.Analiza.App.Domain.Entities.LastFilesUploaded", b =>
                 {
                     b.Property<string>("Archivo")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Empresa")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Error")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Estado")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Licencia")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
-                    b.Property<DateTime>("Procesado")
+                    b.Property<DateTime?>("Procesado")
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Ruta")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Tipo")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.ToTable((string)null);
@@ -90,10 +122,9 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("INTEGER");
 
                     b.Property<string>("ErrorComun")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
-                    b.Property<DateTime>("FechaCarga")
+                    b.Property<DateTime?>("FechaCarga")
                         .HasColumnType("TEXT");
 
                     b.Property<int>("Listo")
@@ -116,7 +147,6 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("TEXT");
 
                     b.Property<string>("BatchId")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<DateTime>("CreateAt")
@@ -136,23 +166,18 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("TEXT");
 
                     b.Property<string>("FinalPath")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Index")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("LicenseId")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Name")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("ProcessingPath")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("Status")
@@ -160,7 +185,6 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("TEXT");
 
                     b.Property<string>("TenantId")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<DateTime?>("ValidationAt")
@@ -172,6 +196,70 @@ namespace Britevex.Analiza.App.Data.Migrations
                     b.HasKey("Hash");
 
                     b.ToTable("Archivos", (string)null);
+                });
+
+            modelBuilder.Entity("Britevex.Analiza.App.Domain.Entities.PolizaOutbox", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("INTEGER");
+
+                    b.Property<int>("Attempts")
+                        .HasColumnType("INTEGER");
+
+                    b.Property<string>("BatchId")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("CompanyLink")
+                        .HasColumnType("TEXT");
+
+                    b.Property<DateTime>("CreatedAt")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("EmpresaGuid")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("LastError")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("License")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<DateTime?>("NextAttemptAt")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Payload")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<DateTime?>("SentAt")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Status")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Tenant")
+                        .IsRequired()
+                        .HasColumnType("TEXT");
+
+                    b.Property<int>("TotalPolizas")
+                        .HasColumnType("INTEGER");
+
+                    b.Property<int>("TotalUuids")
+                        .HasColumnType("INTEGER");
+
+                    b.Property<DateTime?>("UpdatedAt")
+                        .HasColumnType("TEXT");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("Status", "NextAttemptAt");
+
+                    b.ToTable("PolizaOutbox", (string)null);
                 });
 
             modelBuilder.Entity("Britevex.Analiza.App.Domain.Entities.Sesion", b =>
@@ -186,7 +274,6 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("TEXT");
 
                     b.Property<string>("IdentidadBritevexJson")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<int>("TotalSesiones")
@@ -207,7 +294,6 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("INTEGER");
 
                     b.Property<string>("CompanyGuid")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<DateTime?>("ConciliationTimestamp")
@@ -322,15 +408,19 @@ namespace Britevex.Analiza.App.Data.Migrations
                     b.Property<string>("GuidDocument")
                         .HasColumnType("TEXT");
 
+                    b.Property<string>("IdArchivoCargado")
+                        .HasColumnType("TEXT");
+
                     b.Property<int>("IdSincronizacionDetalle")
                         .HasColumnType("INTEGER");
 
+                    b.Property<string>("NoCertificado")
+                        .HasColumnType("TEXT");
+
                     b.Property<string>("RazonSocialEmisor")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("RazonSocialReceptor")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("RfcEmisor")
@@ -345,7 +435,6 @@ namespace Britevex.Analiza.App.Data.Migrations
                         .HasColumnType("INTEGER");
 
                     b.Property<string>("Sistema")
-                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("TfdUuid")
@@ -374,151 +463,154 @@ namespace Britevex.Analiza.App.Data.Migrations
                     b.Property<int>("SincronizacionId")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddEgresosCanceladosEmitidos")
+                    b.Property<int?>("AddEgresosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddEgresosCanceladosRecibidos")
+                    b.Property<int?>("AddEgresosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddEgresosEmitidos")
+                    b.Property<int?>("AddEgresosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddEgresosRecibidos")
+                    b.Property<int?>("AddEgresosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddIngresosCanceladosEmitidos")
+                    b.Property<int?>("AddIngresosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddIngresosCanceladosRecibidos")
+                    b.Property<int?>("AddIngresosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddIngresosEmitidos")
+                    b.Property<int?>("AddIngresosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddIngresosRecibidos")
+                    b.Property<int?>("AddIngresosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddNominasCanceladosEmitidos")
+                    b.Property<int?>("AddNominasCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddNominasCanceladosRecibidos")
+                    b.Property<int?>("AddNominasCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddNominasEmitidos")
+                    b.Property<int?>("AddNominasEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddNominasRecibidos")
+                    b.Property<int?>("AddNominasRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddPagosCanceladosEmitidos")
+                    b.Property<int?>("AddPagosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddPagosCanceladosRecibidos")
+                    b.Property<int?>("AddPagosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddPagosEmitidos")
+                    b.Property<int?>("AddPagosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("AddPagosRecibidos")
+                    b.Property<int?>("AddPagosRecibidos")
                         .HasColumnType("INTEGER");
+
+                    b.Property<string>("CompanyGuid")
+                        .HasColumnType("TEXT");
 
                     b.Property<DateTime>("CreateAt")
                         .HasColumnType("TEXT");
 
-                    b.Property<int>("DatalakeEgresosCanceladosEmitidos")
+                    b.Property<int?>("DatalakeEgresosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeEgresosCanceladosRecibidos")
+                    b.Property<int?>("DatalakeEgresosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeEgresosEmitidos")
+                    b.Property<int?>("DatalakeEgresosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeEgresosRecibidos")
+                    b.Property<int?>("DatalakeEgresosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeIngresosCanceladosEmitidos")
+                    b.Property<int?>("DatalakeIngresosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeIngresosCanceladosRecibidos")
+                    b.Property<int?>("DatalakeIngresosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeIngresosEmitidos")
+                    b.Property<int?>("DatalakeIngresosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeIngresosRecibidos")
+                    b.Property<int?>("DatalakeIngresosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeNominasCanceladosEmitidos")
+                    b.Property<int?>("DatalakeNominasCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeNominasCanceladosRecibidos")
+                    b.Property<int?>("DatalakeNominasCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeNominasEmitidos")
+                    b.Property<int?>("DatalakeNominasEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakeNominasRecibidos")
+                    b.Property<int?>("DatalakeNominasRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakePagosCanceladosEmitidos")
+                    b.Property<int?>("DatalakePagosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakePagosCanceladosRecibidos")
+                    b.Property<int?>("DatalakePagosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakePagosEmitidos")
+                    b.Property<int?>("DatalakePagosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DatalakePagosRecibidos")
+                    b.Property<int?>("DatalakePagosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifEgresosCanceladosEmitidos")
+                    b.Property<int?>("DifEgresosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifEgresosCanceladosRecibidos")
+                    b.Property<int?>("DifEgresosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifEgresosEmitidos")
+                    b.Property<int?>("DifEgresosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifEgresosRecibidos")
+                    b.Property<int?>("DifEgresosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifIngresosCanceladosEmitidos")
+                    b.Property<int?>("DifIngresosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifIngresosCanceladosRecibidos")
+                    b.Property<int?>("DifIngresosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifIngresosEmitidos")
+                    b.Property<int?>("DifIngresosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifIngresosRecibidos")
+                    b.Property<int?>("DifIngresosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifNominasCanceladosEmitidos")
+                    b.Property<int?>("DifNominasCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifNominasCanceladosRecibidos")
+                    b.Property<int?>("DifNominasCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifNominasEmitidos")
+                    b.Property<int?>("DifNominasEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifNominasRecibidos")
+                    b.Property<int?>("DifNominasRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifPagosCanceladosEmitidos")
+                    b.Property<int?>("DifPagosCanceladosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifPagosCanceladosRecibidos")
+                    b.Property<int?>("DifPagosCanceladosRecibidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifPagosEmitidos")
+                    b.Property<int?>("DifPagosEmitidos")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("DifPagosRecibidos")
+                    b.Property<int?>("DifPagosRecibidos")
                         .HasColumnType("INTEGER");
 
                     b.Property<int>("Month")

@@ -118,6 +118,12 @@ public interface IBritevexAnalizaApiClient
     /// </summary>
     /// <returns></returns>
     Task<HttpResponseMessage> GetCompaniesAsync();
+
+    /// <summary>
+    /// Recupera las empresas vinculadas para pólizas
+    /// </summary>
+    /// <returns></returns>
+    Task<HttpResponseMessage> GetCompaniesLinkedAsync();
     #endregion
 
     #region Sincronización

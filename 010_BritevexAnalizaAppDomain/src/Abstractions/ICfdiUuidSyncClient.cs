@@ -10,7 +10,7 @@ public interface ICfdiUuidSyncClient
     /// <summary>
     /// Obtiene una página de cambios para la empresa y la dirección indicadas.
     /// </summary>
-    Task<CfdiUuidSyncData> GetPageAsync(
+    Task<IReadOnlyList<CfdiUuidSyncData>> GetPageAsync(
         string rfc,
         string licenseId,
         string syncCompanyId,

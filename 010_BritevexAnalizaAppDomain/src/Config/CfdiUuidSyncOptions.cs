@@ -40,4 +40,13 @@ public class CfdiUuidSyncOptions
     /// ocurre encolando millones de mensajes y aborta de forma segura en vez de seguir paginando.
     /// </summary>
     public int MaxPaginasPorCorrida { get; set; } = 500;
+
+    /// <summary>Registros por página que pide el barrido de <c>CfdiSyncService</c>.</summary>
+    public int PageSize { get; set; } = 500;
+
+    /// <summary>UUIDs por lote de pólizas encolado.</summary>
+    public int BatchSize { get; set; } = 100;
+
+    /// <summary>Vueltas seguidas sin que avance el cursor antes de detener el barrido.</summary>
+    public int MaxRepetitionsPerCursor { get; set; } = 3;
 }

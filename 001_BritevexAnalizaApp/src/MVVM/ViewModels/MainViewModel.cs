@@ -24,6 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Input;
 using Britevex.Analiza.App.Application.Events;
+using Britevex.Analiza.App.Domain;
 using Britevex.Analiza.App.Domain.Abstractions;
 using Britevex.Analiza.App.Domain.Dtos;
 using Britevex.Analiza.App.Domain.Enumerations;
@@ -175,7 +176,7 @@ public partial class MainViewModel : ObservableObject
         {            
             // Only the OnWait status refreshes the next-execution text; every other status is
             // ignored.
-            if (((ProcessingFileEventArgs)(object)a).Status is ProcessingFileStatus.OnWait) 
+            if (((ProcessingFileEventArgs)(object)a).Status == ProcessingFileStatus.OnWait) 
             {
                 await GetStatusLoadFilesJob();
             }
@@ -262,6 +263,18 @@ public partial class MainViewModel : ObservableObject
             "0 */2 * * *",
             new RecurringJobOptions { TimeZone = TimeZoneInfo.Local });
 
+        RecurringJob.AddOrUpdate<IScannerFilesJob>(
+            Constants.SCHEDULER_JOB_NAME,
+            job => job.ScanFilesInputPathAsync(),
+            schedulerOptions.Cron);
+
+        RecurringJob.AddOrUpdate(
+            Constants.SYNCHRONIZATION_JOB_NAME,
+            "sync",
+            () => _synchronizationJob.ExecuteAutomaticSynchronizationAsync(),
+            schedulerOptions.Cron,
+            new RecurringJobOptions { TimeZone = TimeZoneInfo.Local });
+
         // Arranque inmediato: latido de empresas y, al terminar, el barrido.
         var latidoJobId = BackgroundJob.Enqueue(
         "critical", () => _companySynchronizationJob.ExecuteCompaniesSynchronizationAsync());
@@ -278,7 +291,7 @@ public partial class MainViewModel : ObservableObject
             latidoJobId);
     }
 
-    public void RedirectToWithSecurityBrain(ObservableObject viewModel)
+    public void RedirectToWithSecurityBrain(ObservableObject viewModel = null)
     {
         // A null request falls back to the XML manager view.
         viewModel ??= _locator.GestorXmlViewModel;

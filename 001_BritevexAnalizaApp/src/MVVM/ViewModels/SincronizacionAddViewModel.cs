@@ -34,7 +34,7 @@ namespace Britevex.Analiza.App.MVVM.ViewModels
     /// the chosen ADD company through SetAddCompany, so the selection here and the service's copy
     /// must be kept in step.
     /// </summary>
-    public class SincronizacionAddViewModel : ObservableObject
+    public partial class SincronizacionAddViewModel : ObservableObject
     {
         private readonly ISynchronizationService _synchronizationService;
         /// <summary>

@@ -21,7 +21,7 @@ namespace Britevex.Analiza.App.MVVM.Views
         {
             InitializeComponent();
             // Captured when the view is built and later handed to the pending-folder picker.
-            mainWindow = Application.Current.MainWindow;
+            mainWindow = System.Windows.Application.Current.MainWindow;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

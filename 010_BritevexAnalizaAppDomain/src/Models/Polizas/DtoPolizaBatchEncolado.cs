@@ -14,6 +14,16 @@ public sealed record DtoPolizaBatchEncolado(
     public bool HuboIndeterminados => Indeterminados > 0;
 
     /// <summary>
+    /// Fila del Outbox que lleva el lote; null cuando no se encoló.
+    /// </summary>
+    public int? PolizaBatchId => OutboxId;
+
+    /// <summary>
+    /// Qué pasó con el lote: encolado, o retenido por sus indeterminados.
+    /// </summary>
+    public AccionPolizaBatch Accion => OutboxId is null ? AccionPolizaBatch.Retenido : AccionPolizaBatch.Encolado;
+
+    /// <summary>
     /// Construye un resumen exitoso (todos los uuids aplicados) sin indeterminados.
     /// </summary>
     public static DtoPolizaBatchEncolado Ok(int outboxId)

@@ -20,7 +20,7 @@ public class AddDocumentService : IAddDocumentService
         _logger = logger;
     }
 
-    public async Task<(bool Success, string? GuidDocument, string? GuidEmpresa)> CreateDocumentAsync(string guidEmpresa, string filePath, string tipoDocumento = "cfdi", string? knownGuid = null)
+    public async Task<(bool success, string message, string guidDocumento)> CreateDocumentAsync(string guidEmpresa, string filePath, string tipoDocumento = "cfdi", string? knownGuid = null)
     {
         var endpoint = _saciService.GetDocumentsEnpoint()?.TrimEnd('/');
         var url = $"{endpoint}/files/{guidEmpresa}/{tipoDocumento}";
@@ -280,7 +280,7 @@ public class AddDocumentService : IAddDocumentService
     /// <summary>
     /// Nuevo: Crear documentos en lote desde Streams o bytes en memoria (sin archivos físicos)
     /// </summary>
-    public async Task<List<BatchDocumentResult>> CreateDocumentsBatchAsync(string guidEmpresa, List<(string FileName, Stream Stream)> documents, string tipoDocumento = "cfdi")
+    public async Task<List<BatchDocumentResult>> CreateDocumentsBatchAsync(string guidEmpresa, List<(string fileName, Stream content)> documents, string tipoDocumento = "cfdi")
     {
         var endpoint = _saciService.GetDocumentsEnpoint()?.TrimEnd('/');
         var url = $"{endpoint}/files/{guidEmpresa}/{tipoDocumento}";
@@ -366,7 +366,7 @@ public class AddDocumentService : IAddDocumentService
     /// <summary>
     /// Nuevo: Crear lote desde Fileb 64 Bytes en memoria
     /// </summary>
-    public async Task<List<BatchDocumentResult>> CreateDocumentsBatchAsync(string guidEmpresa, List<(string FileName, byte[] FileBytes)> documents, string tipoDocumento = "cfdi")
+    public async Task<List<BatchDocumentResult>> CreateDocumentsBatchAsync(string guidEmpresa, List<(string fileName, byte[] content)> documents, string tipoDocumento = "cfdi")
     {
         var endpoint = _saciService.GetDocumentsEnpoint()?.TrimEnd('/');
         var url = $"{endpoint}/files/{guidEmpresa}/{tipoDocumento}";

@@ -1,0 +1,11 @@
+/*
+ * A screen model with no properties or behaviour of its own.
+ */
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Britevex.Analiza.App.MVVM.ViewModels;
+
+public class DashboardViewModel : ObservableObject
+{
+
+}

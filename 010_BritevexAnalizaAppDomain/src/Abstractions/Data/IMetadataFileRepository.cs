@@ -1,0 +1,8 @@
+using Britevex.Analiza.App.Domain.Entities;
+
+namespace Britevex.Analiza.App.Domain.Abstractions.Data
+{
+    public interface IMetadataFileRepository : IAsyncRepository<MetadataFile>
+    {
+    }
+}

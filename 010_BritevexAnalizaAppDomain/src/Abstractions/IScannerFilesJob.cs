@@ -1,0 +1,7 @@
+namespace Britevex.Analiza.App.Domain.Abstractions
+{
+    public interface IScannerFilesJob
+    {
+        Task ScanFilesInputPathAsync();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Britevex.Analiza.App.Domain.Abstractions.Validations
+{
+    public interface ICFDIValidation : ISATDocumentValidation
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Telerik's RadGridView: a WPF DataGrid.
+using System.Windows.Controls;
+
+namespace Telerik.Windows.Controls;
+
+public class RadGridView : DataGrid
+{
+}

@@ -1,0 +1,221 @@
+using System.Collections.Concurrent;
+using System.IO.Compression;
+using Britevex.Analiza.App.Application.Auth;
+using Britevex.Analiza.App.Application.Events;
+using Britevex.Analiza.App.Domain;
+using Britevex.Analiza.App.Domain.Abstractions;
+using Britevex.Analiza.App.Domain.Abstractions.Data;
+using Britevex.Analiza.App.Domain.Auth;
+using Britevex.Analiza.App.Domain.Config;
+using Britevex.Analiza.App.Domain.Dtos;
+using Britevex.Analiza.App.Domain.Entities;
+using Britevex.Analiza.App.Domain.Enumerations;
+using Britevex.Analiza.Tests.Support;
+using Britevex.GarbeDor.EvtBus.Abstractions;
+using Hangfire;
+using Hangfire.AspNetCore;
+using Hangfire.InMemory;
+using LiteDB;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Britevex.Analiza.Tests.Files;
+
+[CollectionDefinition(nameof(ScannerFilesTests), DisableParallelization = true)]
+public class ScannerFilesCollection;
+
+/// <summary>
+/// The "ScannerFiles" job through the container as the App builds it, the cloud on the stand-in (127.0.0.1:9080) and
+/// Hangfire (in memory, jobs activated from the container) running the per-file end-processing jobs. Alone in its
+/// collection because Hangfire's BackgroundJob works on the process-wide JobStorage.Current.
+/// </summary>
+[Collection(nameof(ScannerFilesTests))]
+public sealed class ScannerFilesTests : IDisposable
+{
+    private const string License = "7a1e5b3c-2d4f-4a6b-8c9d-0e1f2a3b4c5d";
+    private const string Propia = "EKU9003173C9", Administrada = "XIA190128J61";
+
+    private readonly AppContainerFixture _app = new();
+    private readonly BackgroundJobServer _hangfire;
+    private readonly string _root = Directory.CreateTempSubdirectory("britevex-escaneo-").FullName;
+    private readonly ConcurrentQueue<(ProcessingFileEvent Evento, string Estado)> _eventos = new();
+    private readonly TaskCompletionSource _fin = new(TaskCreationOptions.RunContinuationsAsynchronously);
+    private SchedulerOptions _opciones;
+
+    public ScannerFilesTests()
+    {
+        JobStorage.Current = new InMemoryStorage();
+        _hangfire = new BackgroundJobServer(
+            new BackgroundJobServerOptions { Activator = new AspNetCoreJobActivator(_app.Services.GetRequiredService<IServiceScopeFactory>()) },
+            JobStorage.Current);
+
+        // As the sign-in and the company list leave the user: owner of one company, admin of another.
+        var usuario = _app.Services.GetRequiredService<LoginUser>();
+        usuario.IdentidadBritevex = new IdentityBritevex
+        {
+            IdToken = "id-token-de-prueba",
+            Claims = [new IdentityBritevexClaim { Key = "extension_LicenseID", Value = License }]
+        };
+        usuario.Companies =
+        [
+            new DtoCompany { Rfc = Propia, LicenseId = License, IsOwner = true },
+            new DtoCompany { Rfc = Administrada, LicenseId = License, RoleId = "d83be32e-3968-403c-895c-2bec91172851" }
+        ];
+        usuario.SelectedCompany = usuario.Companies[0];
+
+        var bus = _app.Services.GetRequiredService<IEventBus>();
+        bus.Subscribe<ProcessingFileEvent>((e, a) => { _eventos.Enqueue((e, ((ProcessingFileEventArgs)a).Status.Name)); return Task.CompletedTask; });
+        bus.Subscribe<EndProcessingFileEvent>((_, _) => { _fin.TrySetResult(); return Task.CompletedTask; });
+    }
+
+    private string Ruta(params string[] partes) => Path.Combine([_root, .. partes]);
+
+    // The Configuraciones screen: folders chosen and saved through the configuration service.
+    private async Task Configurar(Action<SchedulerOptions> cambios = null)
+    {
+        var configuraciones = _app.Services.GetRequiredService<IConfiguracionesService>();
+        _opciones = await configuraciones.GetSchedulerOptionsAsync();
+        _opciones.ScanPathInput = Ruta("Entrada");
+        _opciones.ScanPathProcessing = Ruta("Procesando");
+        _opciones.ScanPathOutput = Ruta("Salida");
+        cambios?.Invoke(_opciones);
+        Assert.True(await configuraciones.SaveSchedulerOptionsAsync(_opciones));
+        Directory.CreateDirectory(_opciones.ScanPathInput);
+        Directory.CreateDirectory(_opciones.ScanPathProcessing);
+    }
+
+    private static string Cfdi(string emisor, string receptor, bool timbrado = true, string uuid = null) => $"""
+        <?xml version="1.0" encoding="utf-8"?>
+        <cfdi:Comprobante xmlns:cfdi="http://www.sat.gob.mx/cfd/4" xmlns:tfd="http://www.sat.gob.mx/TimbreFiscalDigital" Version="4.0" Fecha="2022-03-15T10:00:00" SubTotal="100.00" Moneda="MXN" Total="116.00" TipoDeComprobante="I" MetodoPago="PUE" NoCertificado="30001000000500003416" Exportacion="01" LugarExpedicion="64000">
+          <cfdi:Emisor Rfc="{emisor}" Nombre="EMISOR" RegimenFiscal="601" />
+          <cfdi:Receptor Rfc="{receptor}" Nombre="RECEPTOR" DomicilioFiscalReceptor="64000" RegimenFiscalReceptor="601" UsoCFDI="G03" />
+          {(timbrado ? $"""<cfdi:Complemento><tfd:TimbreFiscalDigital Version="1.1" UUID="{uuid ?? Guid.NewGuid().ToString().ToUpperInvariant()}" FechaTimbrado="2022-03-15T10:05:00" RfcProvCertif="SAT970701NN3" NoCertificadoSAT="00001000000505211329" SelloCFD="x" SelloSAT="y" /></cfdi:Complemento>""" : "")}
+        </cfdi:Comprobante>
+        """;
+
+    private async Task Ejecutar()
+    {
+        using var scope = _app.Services.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<IScannerFilesJob>().ScanFilesInputPathAsync();
+    }
+
+    private async Task<Dictionary<string, MetadataFile>> Archivos()
+    {
+        using var scope = _app.Services.CreateScope();
+        return (await scope.ServiceProvider.GetRequiredService<IUnitOfWorkAnaliza>().MetadataFileRepository.GetAllAsync()).ToDictionary(a => a.Name);
+    }
+
+    [Fact]
+    public async Task ScannerFiles_ValidatesZipsUploadsAndMovesEachFile_ThenShowsTheRun()
+    {
+        await Configurar();
+        var entrada = _opciones.ScanPathInput;
+        var (uuidA, uuidB) = (Guid.NewGuid().ToString(), Guid.NewGuid().ToString());
+        File.WriteAllText(Path.Combine(entrada, "propia.xml"), Cfdi(Propia, "XAXX010101000"));
+        File.WriteAllText(Path.Combine(entrada, "ajena.xml"), Cfdi("AAA010101AAA", "XAXX010101000"));
+        File.WriteAllText(Path.Combine(entrada, "sintimbre.xml"), Cfdi(Propia, "XAXX010101000", timbrado: false));
+        File.WriteAllText(Path.Combine(entrada, "balanza.xml"), $"""
+            <?xml version="1.0" encoding="utf-8"?>
+            <BCE:Balanza xmlns:BCE="http://www.sat.gob.mx/esquemas/ContabilidadE/1_3/BalanzaComprobacion" Version="1.3" RFC="{Propia}" Mes="03" Anio="2022" TipoEnvio="N">
+              <BCE:Ctas NumCta="{Guid.NewGuid():N}" SaldoIni="0.00" Debe="100.00" Haber="0.00" SaldoFin="100.00" />
+            </BCE:Balanza>
+            """);
+        File.WriteAllText(Path.Combine(entrada, "notas.txt"), "no es un comprobante");
+        File.WriteAllBytes(Path.Combine(entrada, "vacio.xml"), []);
+        using (var zip = ZipFile.Open(Path.Combine(entrada, "paquete.zip"), ZipArchiveMode.Create))
+        {
+            using (var w = new StreamWriter(zip.CreateEntry($"{uuidA}.xml").Open())) w.Write(Cfdi("AAA010101AAA", Administrada, uuid: uuidA));
+            using (var w = new StreamWriter(zip.CreateEntry($"{uuidB}.xml").Open())) w.Write(Cfdi(Administrada, "XAXX010101000", uuid: uuidB));
+        }
+
+        await Ejecutar();
+        try { await _fin.Task.WaitAsync(TimeSpan.FromSeconds(30)); } catch (TimeoutException) { Assert.Fail("DEBUG " + string.Join("\n", (await Archivos()).Values.Select(a => $"{a.Name} {a.Status} {a.FileType} {a.TenantId} {a.ErrorMessage}")) + "\nEV " + string.Join(",", _eventos.Select(e => e.Estado + ":" + e.Evento.MetadataFile?.Name))); }
+
+        var salida = _opciones.ScanPathOutput;
+        var archivos = await Archivos();
+        var listos = new[] { "propia.xml", "balanza.xml", $"{uuidA}.xml", $"{uuidB}.xml" };
+        var erroneos = new Dictionary<string, string>
+        {
+            ["ajena.xml"] = ValidationConstants.CFDI_RFCS_ARE_NOT_IN_COMPANIES,
+            ["sintimbre.xml"] = ValidationConstants.CFDI_IS_NOT_STAMPED,
+            ["vacio.xml"] = ValidationConstants.COMMONS_EMPTY_FILE
+        };
+        Assert.Equal(listos.Concat(erroneos.Keys).Order(), archivos.Keys.Order());
+        foreach (var nombre in listos)
+        {
+            Assert.Equal(FileStatus.Listo, archivos[nombre].Status);
+            Assert.True(File.Exists(Path.Combine(salida, nombre)), nombre);
+        }
+        foreach (var (nombre, error) in erroneos)
+        {
+            Assert.Equal((FileStatus.Erroneo, error), (archivos[nombre].Status, archivos[nombre].ErrorMessage));
+            Assert.True(File.Exists(Path.Combine(salida, "Erroneos", nombre)), nombre);
+        }
+        Assert.Equal((FileType.Anexo24, Propia), (archivos["balanza.xml"].FileType, archivos["balanza.xml"].TenantId));
+        Assert.Equal((FileType.Cfdi, Administrada, "paquete.zip"), (archivos[$"{uuidA}.xml"].FileType, archivos[$"{uuidA}.xml"].TenantId, archivos[$"{uuidA}.xml"].ZipName));
+        Assert.True(File.Exists(Path.Combine(salida, "paquete.zip")));
+        Assert.Equal(["notas.txt"], Directory.GetFiles(entrada).Select(Path.GetFileName));
+        Assert.Empty(Directory.GetFiles(_opciones.ScanPathProcessing));
+        Assert.Empty(Directory.GetFiles(salida, "*.zip").Where(z => Path.GetFileName(z) != "paquete.zip"));
+
+        // The Gestor XML screen: last batch and its summary.
+        using (var scope = _app.Services.CreateScope())
+        {
+            var ultimos = await scope.ServiceProvider.GetRequiredService<IGetLastFilesUploaded>().ExecuteAsync();
+            Assert.Equal(archivos.Keys.Order(), ultimos.Select(u => u.Archivo).Order());
+            Assert.Equal("Listo", ultimos.Single(u => u.Archivo == "propia.xml").Estado);
+            var resumen = await scope.ServiceProvider.GetRequiredService<IGetLastUploadExecutionSummary>().ExecuteAsync();
+            Assert.Equal((7, 4, 3, 0), (resumen.Totales, resumen.Listo, resumen.Erroneo, resumen.OtroEstatus));
+            Assert.NotNull(resumen.FechaCarga);
+        }
+
+        // The status bar: waiting, then per file preprocessing, processing and processed, and waiting again at the end.
+        var estados = _eventos.Select(e => e.Estado).ToList();
+        var (pre, pro, fin) = (ProcessingFileStatus.Preprocessing.Name, ProcessingFileStatus.Processing.Name, ProcessingFileStatus.Processed.Name);
+        Assert.Equal(ProcessingFileStatus.OnWait.Name, estados[0]);
+        Assert.True(estados.IndexOf(pre) < estados.IndexOf(pro) && estados.LastIndexOf(pre) < estados.IndexOf(fin), string.Join(",", estados));
+        Assert.Equal(listos.Length, estados.Count(s => s == fin));
+        Assert.Equal(ProcessingFileStatus.OnWait.Name, estados[^1]);
+        Assert.Equal(fin, estados.Last(s => s != ProcessingFileStatus.OnWait.Name));
+    }
+
+    [Fact]
+    public async Task XmlEnLinea_CompanyFolder_IsTakenOnce_AndSkippedByItsHashNextRun()
+    {
+        // XML en Línea installed, with its LiteDB company list; the Configuraciones screen selects the company.
+        var opciones = _app.Services.GetRequiredService<IXmlEnLineaOptions>();
+        opciones.ExecutablePath = Ruta("XmlEnLinea.exe");
+        opciones.CompaniesDbSource = $"Filename={Ruta("Companies.db")}";
+        File.WriteAllText(opciones.ExecutablePath, "");
+        var descargados = Directory.CreateDirectory(Ruta("Descargados", Propia)).FullName;
+        using (var db = new LiteDatabase(opciones.CompaniesDbSource))
+            db.GetCollection<CompanyXmlEnLinea>("Companies").Insert(new CompanyXmlEnLinea { RFC = Propia, LicenseId = License, RutaDescargados = descargados });
+        var xmlEnLinea = _app.Services.GetRequiredService<IXmlEnLineaService>();
+        var empresas = await xmlEnLinea.GetCompaniesXmlEnLineaAsync();
+        empresas.Single().IsSelected = true;
+        await Configurar(o => (o.ExistsXmlEnLinea, o.EnabledScanXmlEnLinea, o.CompaniesXmlEnLinea) = (xmlEnLinea.ExistsXmlEnLinea(), true, empresas));
+        File.WriteAllText(Path.Combine(descargados, "descargado.xml"), Cfdi("AAA010101AAA", Propia));
+
+        await Ejecutar();
+        await _fin.Task.WaitAsync(TimeSpan.FromSeconds(60));
+
+        var archivo = (await Archivos()).Values.Single();
+        Assert.Equal(("descargado.xml", FileStatus.Listo, Propia), (archivo.Name, archivo.Status, archivo.TenantId));
+        Assert.True(File.Exists(Path.Combine(descargados, "descargado.xml")));
+        using (var scope = _app.Services.CreateScope())
+            Assert.Equal(archivo.Hash, (await scope.ServiceProvider.GetRequiredService<IUnitOfWorkAnaliza>().IntegrationFileRepository.GetAllAsync()).Single().Hash);
+
+        _eventos.Clear();
+        await Ejecutar();
+
+        Assert.DoesNotContain(_eventos, e => e.Evento.MetadataFile?.Name == "descargado.xml");
+        Assert.Single(await Archivos());
+    }
+
+    public void Dispose()
+    {
+        _hangfire.Dispose();
+        _app.Dispose();
+        File.Delete(Path.ChangeExtension(_app.DatabasePath, ".SchedulerOptions.json"));
+        Directory.Delete(_root, true);
+    }
+}
