@@ -21,7 +21,11 @@ public static class AddStore
         }
     }
 
-    public static Company Find(string guidEmpresa) => Companies.TryGetValue(guidEmpresa ?? "", out var company) ? company : null;
+    // Companies a test adds for its own use: found by GUID like the others, but not listed with them.
+    public static readonly ConcurrentDictionary<string, Company> TestCompanies = new(StringComparer.OrdinalIgnoreCase);
+
+    public static Company Find(string guidEmpresa) =>
+        Companies.TryGetValue(guidEmpresa ?? "", out var company) || TestCompanies.TryGetValue(guidEmpresa ?? "", out company) ? company : null;
 
     public class Company
     {

@@ -1,8 +1,8 @@
 // Stands in for the pólizas side of the Analiza cloud API, the datalake's CfdiUuidSync REST (over Datalake.Docs) and
 // the accounting references of the SACI/ADD documents REST (over AddStore).
 //   GET  /api/v1/polizas/companies-linked -> [{licenseId, providerId, tenant, addCompanyGuid, companyName, linkedDate, syncDate}]
-//   POST /test/polizas/companies-linked {the same} -> links it; an addCompanyGuid the ADD lacks becomes an ADD company
-//     (rfc = tenant, name = companyName).
+//   POST /test/polizas/companies-linked {the same} -> links it; an addCompanyGuid the ADD lacks becomes an unlisted ADD
+//     company (AddStore.TestCompanies: rfc = tenant, name = companyName).
 //   POST /api/v1/polizas (X-Tenant, X-License base64; X-CompanyLink, X-Batch-Id; JSON envelope) -> {batchId, items}; kept:
 //     GET /test/polizas?batchId= -> [{batchId, tenant, license, companyLink, authorization, body}]
 //   POST /test/polizas/fail?status=500&count=n[&tenant=RFC] -> the next n POSTs (of that tenant) answer that status.
@@ -39,7 +39,7 @@ public static class Polizas
         app.MapPost("/test/polizas/companies-linked", (CompanyLinked company) =>
         {
             Linked[company.AddCompanyGuid] = company;
-            AddStore.Companies.TryAdd(company.AddCompanyGuid, new AddStore.Company
+            if (AddStore.Find(company.AddCompanyGuid) == null) AddStore.TestCompanies.TryAdd(company.AddCompanyGuid, new AddStore.Company
             {
                 Guid = company.AddCompanyGuid, Rfc = company.Tenant, Name = company.CompanyName, DatabaseName = "DB_" + company.Tenant
             });
