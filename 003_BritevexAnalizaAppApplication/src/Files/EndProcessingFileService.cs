@@ -56,7 +56,7 @@ public class EndProcessingFileService : IEndProcessingFileService
                     if (!Directory.Exists(directory)) Directory.CreateDirectory(directory);
 
                     // Verificar si el archivo destino ya existe y eliminarlo para evitar conflictos
-                    if (File.Exists(destinationPath))
+                    if (File.Exists(destinationPath) && destinationPath != processingPath)
                         try
                         {
                             File.Delete(destinationPath);

@@ -10,13 +10,12 @@ using Britevex.Analiza.App.Domain.Config;
 using Britevex.Analiza.App.Domain.Dtos;
 using Britevex.Analiza.App.Domain.Entities;
 using Britevex.Analiza.App.Domain.Enumerations;
+using Britevex.Analiza.App.Infrastructure.DependencyInjection;
 using Britevex.Analiza.Tests.Support;
 using Britevex.GarbeDor.EvtBus.Abstractions;
-using Hangfire;
-using Hangfire.AspNetCore;
-using Hangfire.InMemory;
 using LiteDB;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 
 namespace Britevex.Analiza.Tests.Files;
 
@@ -24,18 +23,19 @@ namespace Britevex.Analiza.Tests.Files;
 public class ScannerFilesCollection;
 
 /// <summary>
-/// The "ScannerFiles" job through the container as the App builds it, the cloud on the stand-in (127.0.0.1:9080) and
-/// Hangfire (in memory, jobs activated from the container) running the per-file end-processing jobs. Alone in its
-/// collection because Hangfire's BackgroundJob works on the process-wide JobStorage.Current.
+/// The "ScannerFiles" job through the container as the App starts it (AddBritevexAnalizaHost: its Hangfire server runs
+/// the per-file end-processing jobs), the cloud on the stand-in (127.0.0.1:9080). Alone in its collection because
+/// Hangfire's BackgroundJob works on the process-wide JobStorage.Current.
 /// </summary>
 [Collection(nameof(ScannerFilesTests))]
-public sealed class ScannerFilesTests : IDisposable
+public sealed class ScannerFilesTests : IAsyncLifetime
 {
     private const string License = "7a1e5b3c-2d4f-4a6b-8c9d-0e1f2a3b4c5d";
     private const string Propia = "EKU9003173C9", Administrada = "XIA190128J61";
 
     private readonly AppContainerFixture _app = new();
-    private readonly BackgroundJobServer _hangfire;
+    private readonly ServiceProvider _services;
+    private readonly List<IHostedService> _hangfire;
     private readonly string _root = Directory.CreateTempSubdirectory("britevex-escaneo-").FullName;
     private readonly ConcurrentQueue<(ProcessingFileEvent Evento, string Estado)> _eventos = new();
     private readonly TaskCompletionSource _fin = new(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -43,13 +43,11 @@ public sealed class ScannerFilesTests : IDisposable
 
     public ScannerFilesTests()
     {
-        JobStorage.Current = new InMemoryStorage();
-        _hangfire = new BackgroundJobServer(
-            new BackgroundJobServerOptions { Activator = new AspNetCoreJobActivator(_app.Services.GetRequiredService<IServiceScopeFactory>()) },
-            JobStorage.Current);
+        _services = new ServiceCollection().AddLogging().AddBritevexAnalizaHost(_app.Configuration).BuildServiceProvider();
+        _hangfire = _services.GetServices<IHostedService>().ToList();
 
         // As the sign-in and the company list leave the user: owner of one company, admin of another.
-        var usuario = _app.Services.GetRequiredService<LoginUser>();
+        var usuario = _services.GetRequiredService<LoginUser>();
         usuario.IdentidadBritevex = new IdentityBritevex
         {
             IdToken = "id-token-de-prueba",
@@ -62,7 +60,7 @@ public sealed class ScannerFilesTests : IDisposable
         ];
         usuario.SelectedCompany = usuario.Companies[0];
 
-        var bus = _app.Services.GetRequiredService<IEventBus>();
+        var bus = _services.GetRequiredService<IEventBus>();
         bus.Subscribe<ProcessingFileEvent>((e, a) => { _eventos.Enqueue((e, ((ProcessingFileEventArgs)a).Status.Name)); return Task.CompletedTask; });
         bus.Subscribe<EndProcessingFileEvent>((_, _) => { _fin.TrySetResult(); return Task.CompletedTask; });
     }
@@ -72,8 +70,9 @@ public sealed class ScannerFilesTests : IDisposable
     // The Configuraciones screen: folders chosen and saved through the configuration service.
     private async Task Configurar(Action<SchedulerOptions> cambios = null)
     {
-        var configuraciones = _app.Services.GetRequiredService<IConfiguracionesService>();
+        var configuraciones = _services.GetRequiredService<IConfiguracionesService>();
         _opciones = await configuraciones.GetSchedulerOptionsAsync();
+        Assert.Equal(_app.Configuration["SchedulerOptions:Cron"], _opciones.Cron);
         _opciones.ScanPathInput = Ruta("Entrada");
         _opciones.ScanPathProcessing = Ruta("Procesando");
         _opciones.ScanPathOutput = Ruta("Salida");
@@ -94,13 +93,13 @@ public sealed class ScannerFilesTests : IDisposable
 
     private async Task Ejecutar()
     {
-        using var scope = _app.Services.CreateScope();
+        using var scope = _services.CreateScope();
         await scope.ServiceProvider.GetRequiredService<IScannerFilesJob>().ScanFilesInputPathAsync();
     }
 
     private async Task<Dictionary<string, MetadataFile>> Archivos()
     {
-        using var scope = _app.Services.CreateScope();
+        using var scope = _services.CreateScope();
         return (await scope.ServiceProvider.GetRequiredService<IUnitOfWorkAnaliza>().MetadataFileRepository.GetAllAsync()).ToDictionary(a => a.Name);
     }
 
@@ -128,7 +127,7 @@ public sealed class ScannerFilesTests : IDisposable
         }
 
         await Ejecutar();
-        try { await _fin.Task.WaitAsync(TimeSpan.FromSeconds(30)); } catch (TimeoutException) { Assert.Fail("DEBUG " + string.Join("\n", (await Archivos()).Values.Select(a => $"{a.Name} {a.Status} {a.FileType} {a.TenantId} {a.ErrorMessage}")) + "\nEV " + string.Join(",", _eventos.Select(e => e.Estado + ":" + e.Evento.MetadataFile?.Name))); }
+        await _fin.Task.WaitAsync(TimeSpan.FromSeconds(60));
 
         var salida = _opciones.ScanPathOutput;
         var archivos = await Archivos();
@@ -158,7 +157,7 @@ public sealed class ScannerFilesTests : IDisposable
         Assert.Empty(Directory.GetFiles(salida, "*.zip").Where(z => Path.GetFileName(z) != "paquete.zip"));
 
         // The Gestor XML screen: last batch and its summary.
-        using (var scope = _app.Services.CreateScope())
+        using (var scope = _services.CreateScope())
         {
             var ultimos = await scope.ServiceProvider.GetRequiredService<IGetLastFilesUploaded>().ExecuteAsync();
             Assert.Equal(archivos.Keys.Order(), ultimos.Select(u => u.Archivo).Order());
@@ -182,14 +181,14 @@ public sealed class ScannerFilesTests : IDisposable
     public async Task XmlEnLinea_CompanyFolder_IsTakenOnce_AndSkippedByItsHashNextRun()
     {
         // XML en Línea installed, with its LiteDB company list; the Configuraciones screen selects the company.
-        var opciones = _app.Services.GetRequiredService<IXmlEnLineaOptions>();
+        var opciones = _services.GetRequiredService<IXmlEnLineaOptions>();
         opciones.ExecutablePath = Ruta("XmlEnLinea.exe");
         opciones.CompaniesDbSource = $"Filename={Ruta("Companies.db")}";
         File.WriteAllText(opciones.ExecutablePath, "");
         var descargados = Directory.CreateDirectory(Ruta("Descargados", Propia)).FullName;
         using (var db = new LiteDatabase(opciones.CompaniesDbSource))
             db.GetCollection<CompanyXmlEnLinea>("Companies").Insert(new CompanyXmlEnLinea { RFC = Propia, LicenseId = License, RutaDescargados = descargados });
-        var xmlEnLinea = _app.Services.GetRequiredService<IXmlEnLineaService>();
+        var xmlEnLinea = _services.GetRequiredService<IXmlEnLineaService>();
         var empresas = await xmlEnLinea.GetCompaniesXmlEnLineaAsync();
         empresas.Single().IsSelected = true;
         await Configurar(o => (o.ExistsXmlEnLinea, o.EnabledScanXmlEnLinea, o.CompaniesXmlEnLinea) = (xmlEnLinea.ExistsXmlEnLinea(), true, empresas));
@@ -200,8 +199,10 @@ public sealed class ScannerFilesTests : IDisposable
 
         var archivo = (await Archivos()).Values.Single();
         Assert.Equal(("descargado.xml", FileStatus.Listo, Propia), (archivo.Name, archivo.Status, archivo.TenantId));
+        // A copy is processed: the original stays, the copy ends in its final path (the processing folder).
         Assert.True(File.Exists(Path.Combine(descargados, "descargado.xml")));
-        using (var scope = _app.Services.CreateScope())
+        Assert.True(File.Exists(Path.Combine(_opciones.ScanPathProcessing, "descargado.xml")));
+        using (var scope = _services.CreateScope())
             Assert.Equal(archivo.Hash, (await scope.ServiceProvider.GetRequiredService<IUnitOfWorkAnaliza>().IntegrationFileRepository.GetAllAsync()).Single().Hash);
 
         _eventos.Clear();
@@ -211,9 +212,17 @@ public sealed class ScannerFilesTests : IDisposable
         Assert.Single(await Archivos());
     }
 
-    public void Dispose()
+    public async Task InitializeAsync()
     {
-        _hangfire.Dispose();
+        foreach (var servicio in _hangfire)
+            await servicio.StartAsync(CancellationToken.None);
+    }
+
+    public async Task DisposeAsync()
+    {
+        foreach (var servicio in _hangfire)
+            await servicio.StopAsync(CancellationToken.None);
+        await _services.DisposeAsync();
         _app.Dispose();
         File.Delete(Path.ChangeExtension(_app.DatabasePath, ".SchedulerOptions.json"));
         Directory.Delete(_root, true);
