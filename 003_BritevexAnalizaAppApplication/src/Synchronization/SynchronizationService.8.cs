@@ -32,7 +32,7 @@ public partial class SynchronizationService : ISynchronizationService
                 return sincronizacion;
             }
         }
-        if (!string.IsNullOrEmpty(datalakeRfc)) _britevexDatalakeApiClient.SetDatalakeCompanyRfc(datalakeRfc);
+        if (!string.IsNullOrEmpty(sincronizacion.Tenant)) _britevexDatalakeApiClient.SetDatalakeCompanyRfc(sincronizacion.Tenant);
         _logger.LogInformation("[SYNCHRONIZE] Obteniendo documentos de Datalake y ADD...");
         _logger.LogInformation("[SYNC_ADD_CHECK] ========== CONSULTANDO DATALAKE Y ADD PARA CONCILIACIÓN ==========");
         var docsDatalake = await GetDocsAsync(start, end, sincronizacion, (tipo) => _britevexDatalakeApiClient.GetEmitidosXTipoComprobanteAsync(start, end, tipo), "DATALAKE", esEmitido: true, esVigente: true);

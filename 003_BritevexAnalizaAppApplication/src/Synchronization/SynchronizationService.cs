@@ -150,13 +150,13 @@ public partial class SynchronizationService : ISynchronizationService
         if (company == null) return null;
         
         var addCompanyGuid = company.CompanyGuid; // GUID real de la empresa en Datalake
-        var rfcParaDatalake = datalakeRfc; // RFC nuevo desde job
+        var rfcParaDatalake = datalakeRfc ?? company.Rfc; // RFC nuevo desde job; sin job, el de la empresa ADD
 
         // ⚠️ IMPORTANTE: Garantizar que siempre usamos el GUID específico de esta empresa
         _logger.LogInformation($"[CREATE_SYNC] Configurando empresa para Datalake");
         _logger.LogInformation($"[CREATE_SYNC] Datalake Company GUID: {addCompanyGuid}");
         _logger.LogInformation($"[CREATE_SYNC] Datalake RFC: {rfcParaDatalake}");
-        _logger.LogInformation($"[CREATE_SYNC] Origen RFC: {(datalakeRfc != null ? "Job" : "Testing Constant")}");
+        _logger.LogInformation($"[CREATE_SYNC] Origen RFC: {(datalakeRfc != null ? "Job" : "Empresa ADD")}");
 
         // Obtener LicenseId evitando NullReferenceException con operadores nulos
         var licenseId = string.IsNullOrEmpty(_loginUser.IdentidadBritevex?.LicenseId)
