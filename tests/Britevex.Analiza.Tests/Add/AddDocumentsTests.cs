@@ -84,7 +84,7 @@ public class AddDocumentsTests : IClassFixture<AppContainerFixture>, IDisposable
     {
         var (guidEmpresa, rfc) = await CompanyAsync();
         var uuid = Guid.NewGuid().ToString().ToUpperInvariant();
-        var fecha = new DateTime(2023, 5, 17, 10, 30, 0);
+        var fecha = new DateTime(2020, 5, 17, 10, 30, 0);
 
         var (success, guidDocument, guidCompany) = await _documents.CreateDocumentAsync(guidEmpresa, WriteCfdi(uuid, rfc, fecha, 1160.50m));
         Assert.True(success);
@@ -93,20 +93,20 @@ public class AddDocumentsTests : IClassFixture<AppContainerFixture>, IDisposable
 
         Assert.Equal(guidDocument, await _documents.SearchDocumentByUuidAsync(guidEmpresa, uuid));
 
-        var mayo = await _documents.GetDocumentsAsync(guidEmpresa, Query(rfc, new DateTime(2023, 5, 1), new DateTime(2023, 5, 31)));
+        var mayo = await _documents.GetDocumentsAsync(guidEmpresa, Query(rfc, new DateTime(2020, 5, 1), new DateTime(2020, 5, 31)));
         var doc = Assert.Single(mayo.Documents, d => d.UUID == uuid);
         Assert.Equal(guidDocument, doc.GuidDocument);
         Assert.Equal(fecha, doc.Fecha);
         Assert.Equal(1160.50m, doc.Total);
         Assert.Equal(guidEmpresa, doc.GuidCompany);
         Assert.Null(doc.CancelDate);
-        var junio = await _documents.GetDocumentsAsync(guidEmpresa, Query(rfc, new DateTime(2023, 6, 1), new DateTime(2023, 6, 30)));
+        var junio = await _documents.GetDocumentsAsync(guidEmpresa, Query(rfc, new DateTime(2020, 6, 1), new DateTime(2020, 6, 30)));
         Assert.DoesNotContain(junio.Documents ?? [], d => d.UUID == uuid);
 
-        var fechaCancelacion = new DateTime(2023, 6, 2, 9, 15, 0);
+        var fechaCancelacion = new DateTime(2020, 6, 2, 9, 15, 0);
         Assert.True(await _documents.UpdateDocumentCancelStatusAsync(guidEmpresa, uuid, fechaCancelacion));
 
-        mayo = await _documents.GetDocumentsAsync(guidEmpresa, Query(rfc, new DateTime(2023, 5, 1), new DateTime(2023, 5, 31)));
+        mayo = await _documents.GetDocumentsAsync(guidEmpresa, Query(rfc, new DateTime(2020, 5, 1), new DateTime(2020, 5, 31)));
         doc = Assert.Single(mayo.Documents, d => d.UUID == uuid);
         Assert.Equal("Cancelado", doc.MetadataEstatusApp);
         Assert.Equal(fechaCancelacion, doc.CancelDate);
@@ -117,7 +117,7 @@ public class AddDocumentsTests : IClassFixture<AppContainerFixture>, IDisposable
     {
         var (guidEmpresa, rfc) = await CompanyAsync();
         var uuid = Guid.NewGuid().ToString().ToUpperInvariant();
-        var path = WriteCfdi(uuid, rfc, new DateTime(2023, 8, 1, 12, 0, 0), 58m);
+        var path = WriteCfdi(uuid, rfc, new DateTime(2020, 8, 1, 12, 0, 0), 58m);
         var (_, guidDocument, _) = await _documents.CreateDocumentAsync(guidEmpresa, path);
 
         var conocido = Guid.NewGuid().ToString();

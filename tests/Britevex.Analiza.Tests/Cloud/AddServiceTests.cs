@@ -24,7 +24,7 @@ public class AddServiceTests : IClassFixture<AppContainerFixture>, IDisposable
         var company = companies[0];
         SignedIn.As(_scope.ServiceProvider, company.Rfc);
         var documents = _scope.ServiceProvider.GetRequiredService<IAddDocumentService>();
-        var fecha = new DateTime(2019, 1, 1).AddDays(Random.Shared.Next(0, 3000));
+        var fecha = new DateTime(2019, 1, 1).AddDays(Random.Shared.Next(0, 365));
         var (emitido, recibido) = (Cfdis.NewUuid(), Cfdis.NewUuid());
         foreach (var (uuid, xml) in new[] { (emitido, Cfdis.Xml(emitido, company.Rfc, "XAXX010101000", fecha)), (recibido, Cfdis.Xml(recibido, "AAA010101AAA", company.Rfc, fecha)) })
         {
