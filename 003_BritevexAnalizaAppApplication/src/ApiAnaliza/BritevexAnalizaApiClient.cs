@@ -42,7 +42,7 @@ public class BritevexAnalizaApiClient : IBritevexAnalizaApiClient
         return _client.SendAsync(request);
     }
 
-    private static string WithQuery(string uri, IEnumerable<KeyValuePair<string, string?>> parameters)
+    internal static string WithQuery(string uri, IEnumerable<KeyValuePair<string, string?>> parameters)
     {
         var query = string.Join("&", parameters.Where(p => !string.IsNullOrEmpty(p.Value))
             .Select(p => $"{Uri.EscapeDataString(p.Key)}={Uri.EscapeDataString(p.Value!)}"));

@@ -66,7 +66,6 @@ public partial class CfdiSyncService : ICfdiSyncService
         DateTime? cursorAnterior = null;
         int       repeticiones   = 0;
 
-        var directionValues = CfdiSyncDirectionExtensions.ToQueryParam(direction);
         var sistemaFacturasOrderBy = direction.ToOrderBy();
 
         while (true)

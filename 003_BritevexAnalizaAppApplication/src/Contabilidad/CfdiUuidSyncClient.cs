@@ -1,5 +1,6 @@
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
+using Britevex.Analiza.App.Application.ApiAnaliza;
 using Britevex.Analiza.App.Domain.Abstractions;
 using Britevex.Analiza.App.Domain.Config;
 using Britevex.Analiza.App.Domain.Datalake;
@@ -55,10 +56,8 @@ public class CfdiUuidSyncClient : ICfdiUuidSyncClient
             ["cursorFecha"] = cursorFecha?.ToString("o"),
             ["cursorUuid"] = cursorUuid
         };
-        var query = string.Join("&", parametros.Where(p => !string.IsNullOrEmpty(p.Value))
-            .Select(p => $"{p.Key}={Uri.EscapeDataString(p.Value!)}"));
 
-        using var request = new HttpRequestMessage(HttpMethod.Get, $"{_options.BaseUrl.TrimEnd('/')}{_options.Endpoint}?{query}");
+        using var request = new HttpRequestMessage(HttpMethod.Get, BritevexAnalizaApiClient.WithQuery($"{_options.BaseUrl.TrimEnd('/')}{_options.Endpoint}", parametros));
         var token = _loginUser.IdentidadBritevex?.IdToken;
         if (!string.IsNullOrEmpty(token))
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
