@@ -173,6 +173,29 @@ public partial class PendingSyncJobsWorker : IPendingSyncJobsWorker
                     }
                 });
 
+            // Documentos que ya existen en ADD (sin carga): resultado con su GUID conocido
+            foreach (var existing in chunkExisting)
+            {
+                syncResults.Add(new DtoSyncResult
+                {
+                    Id = existing.localId,
+                    Uuid = existing.item.Uuid,
+                    Success = true,
+                    GuidDocument = existing.existingS3Key,
+                    GuidCompany = job.CompanyInfo.AddCompanyGuid,
+                    Vigente = existing.vigente
+                });
+                progressUpdates.Add(new DtoProgressUpdate
+                {
+                    Uuid = existing.item.Uuid,
+                    Status = "SUCCESS",
+                    ErrorMessage = "",
+                    ProcessedAt = DateTime.UtcNow,
+                    Vigente = existing.vigente,
+                    IdArchivoCargado = null
+                });
+            }
+
             // FASE 1.5: Crear en ADD los archivos descargados, en paralelo
             // Cada creación usa su propio scope (servicio ADD con su propio HttpClient), por lo que son thread-safe
             async ValueTask ProcessOneAsync((DownloadItem Item, Stream Stream, int LocalId, bool Vigente) downloadedItem, CancellationToken ct)

@@ -65,13 +65,14 @@ public static class SyncSetup
             (await http.PostAsync($"{StandIn}test/datalake/{uuid}/cancel", null)).EnsureSuccessStatusCode();
     }
 
-    /// <summary>An emitido of the company that only ADD holds.</summary>
-    public static async Task EnAddAsync(IServiceProvider services, DtoAddCompany empresa, DateTime dia, string uuid)
+    /// <summary>An emitido of the company put into ADD; its ADD GUID.</summary>
+    public static async Task<string> EnAddAsync(IServiceProvider services, DtoAddCompany empresa, DateTime dia, string uuid)
     {
         var path = Path.Combine(Path.GetTempPath(), $"{uuid}.xml");
         await File.WriteAllTextAsync(path, Xml(uuid, empresa, dia));
-        var (ok, _, _) = await services.GetRequiredService<IAddDocumentService>().CreateDocumentAsync(empresa.CompanyGuid, path);
+        var (ok, guid, _) = await services.GetRequiredService<IAddDocumentService>().CreateDocumentAsync(empresa.CompanyGuid, path);
         Assert.True(ok);
+        return guid;
     }
 
     public static async Task<Guid> CrearJobAsync(string companyGuid, string rfc, string licenseId, DateTime dia, string status = "CREATED")

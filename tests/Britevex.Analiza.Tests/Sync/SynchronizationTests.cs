@@ -87,7 +87,9 @@ public class SynchronizationTests : IClassFixture<AppContainerFixture>
         Assert.Equal((4, 3, 1), ((int)job["summary"]["totalDiferencias"], (int)job["summary"]["datalakeIngresos"], (int)job["summary"]["addIngresos"]));
         Assert.Equal(4, (await FilasAsync(s => s.IdSincronizacionAnaliza == jobId.ToString())).Count(d => d.Diferencia));
 
-        // READY: the datalake-only XML into ADD (the cancelled one cancelled there), the ADD-only one up to the cloud
+        // READY: the datalake-only XML into ADD (the cancelled one cancelled there; one already put there meanwhile keeps its GUID),
+        // the ADD-only one up to the cloud
+        var guidPrevio = await EnAddAsync(scope.ServiceProvider, empresa, dia, dlk2);
         await WorkerAsync();
         job = await JobAsync(scope.ServiceProvider, jobId);
         Assert.Equal("COMPLETED", (string)job["status"]);
@@ -99,6 +101,7 @@ public class SynchronizationTests : IClassFixture<AppContainerFixture>
         var filas = (await FilasAsync(s => s.IdSincronizacionAnaliza == jobId.ToString())).Where(d => d.Diferencia).ToList();
         Assert.All(filas, f => Assert.True(f.Sincronizado, f.TfdUuid));
         Assert.All(filas.Where(f => f.Sistema == "DATALAKE"), f => Assert.False(string.IsNullOrEmpty(f.GuidDocument)));
+        Assert.Equal(guidPrevio, filas.Single(f => f.TfdUuid == dlk2).GuidDocument, StringComparer.OrdinalIgnoreCase);
         Assert.NotEqual(Guid.Empty.ToString(), Assert.Single(filas, f => f.Sistema == "ADD").IdArchivoCargado);
         Assert.Equal((string)job["differences"].AsArray().Single(d => (string)d["uuid"] == soloAdd)["idArchivoCargado"], filas.Single(f => f.Sistema == "ADD").IdArchivoCargado);
     }
