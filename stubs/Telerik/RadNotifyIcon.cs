@@ -1,5 +1,5 @@
 // Stand-in for Telerik's RadNotifyIcon: a tray icon done with Windows Forms' NotifyIcon, with a
-// balloon, a WPF context menu opened on right click, and TrayIconMouseClick raised per click.
+// balloon, a text tooltip, a WPF context menu opened on right click, and TrayIconMouseClick raised per click.
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
@@ -20,11 +20,16 @@ public class RadNotifyIcon : FrameworkElement
     public static readonly DependencyProperty BalloonTextProperty =
         DependencyProperty.Register(nameof(BalloonText), typeof(string), typeof(RadNotifyIcon));
 
+    public static readonly DependencyProperty TooltipContentProperty =
+        DependencyProperty.Register(nameof(TooltipContent), typeof(object), typeof(RadNotifyIcon),
+            new PropertyMetadata(null, (d, e) => ((RadNotifyIcon)d)._notifyIcon.Text = e.NewValue?.ToString()));
+
     private readonly Forms.NotifyIcon _notifyIcon = new();
 
     public bool ShowTrayIcon { get => (bool)GetValue(ShowTrayIconProperty); set => SetValue(ShowTrayIconProperty, value); }
     public string BalloonTitle { get => (string)GetValue(BalloonTitleProperty); set => SetValue(BalloonTitleProperty, value); }
     public string BalloonText { get => (string)GetValue(BalloonTextProperty); set => SetValue(BalloonTextProperty, value); }
+    public object TooltipContent { get => GetValue(TooltipContentProperty); set => SetValue(TooltipContentProperty, value); }
     public RadContextMenu TrayContextMenu { get; set; }
 
     public event MouseButtonEventHandler TrayIconMouseClick;

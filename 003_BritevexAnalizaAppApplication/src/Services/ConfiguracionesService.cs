@@ -24,7 +24,8 @@ public class ConfiguracionesService : IConfiguracionesService
 
     public async Task<SchedulerOptions> GetSchedulerOptionsAsync()
     {
-        var json = File.Exists(_filePath) ? JObject.Parse(await File.ReadAllTextAsync(_filePath)) : ToJson(_settings);
+        // Resumes off the caller's context: ProcessingFilesViewModel waits on this call on the UI thread.
+        var json = File.Exists(_filePath) ? JObject.Parse(await File.ReadAllTextAsync(_filePath).ConfigureAwait(false)) : ToJson(_settings);
         var companies = (string?)json[nameof(SchedulerOptions.CompaniesXmlEnLinea)];
         json.Remove(nameof(SchedulerOptions.CompaniesXmlEnLinea));
         var options = json.ToObject<SchedulerOptions>()!;

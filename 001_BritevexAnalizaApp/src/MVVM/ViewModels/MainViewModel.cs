@@ -263,11 +263,6 @@ public partial class MainViewModel : ObservableObject
             "0 */2 * * *",
             new RecurringJobOptions { TimeZone = TimeZoneInfo.Local });
 
-        RecurringJob.AddOrUpdate<IScannerFilesJob>(
-            Constants.SCHEDULER_JOB_NAME,
-            job => job.ScanFilesInputPathAsync(),
-            schedulerOptions.Cron);
-
         RecurringJob.AddOrUpdate(
             Constants.SYNCHRONIZATION_JOB_NAME,
             "sync",

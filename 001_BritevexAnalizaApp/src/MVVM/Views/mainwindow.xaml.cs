@@ -305,11 +305,13 @@ public partial class MainWindow : FWindow
     }
 
     /// <summary>
-    /// Shared by the tray click and the menu item: maximizes the window, puts it back on the
-    /// taskbar and brings it to the front.
+    /// Shared by the tray click and the menu item: shows the hidden window and its layout,
+    /// maximizes it, puts it back on the taskbar and brings it to the front.
     /// </summary>
     private void ShowMainWindow()
     {
+        Show();
+        LayoutPrincipal.Visibility = Visibility.Visible;
         WindowState = WindowState.Maximized;
         ShowInTaskbar = true;
         Activate();
