@@ -16,7 +16,6 @@ public class CfdiUuidSyncClient : ICfdiUuidSyncClient
     private sealed class Pagina
     {
         public List<CfdiUuidSyncData> Items { get; set; } = new();
-        public bool HasNext { get; set; }
     }
 
     private readonly HttpClient _client;

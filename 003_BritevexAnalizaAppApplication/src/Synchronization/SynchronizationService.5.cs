@@ -110,14 +110,14 @@ namespace Britevex.Analiza.App.Application.Synchronization
         private async Task MarkDocumentsAsSyncedAsync(int sincronizacionId, List<string> uuids)
         {
             var uuidSet = new HashSet<string>(uuids, StringComparer.OrdinalIgnoreCase);
-            var diferencias = await _uowAnaliza.SincronizacionDocsRepository.GetDiferencesAsync(sincronizacionId);
+            var diferencias = await _uowAnaliza.SincronizacionDocsRepository.GetAsync(
+                d => d.Diferencia && d.SincronizacionDetalle.SincronizacionId == sincronizacionId, disableTracking: false);
 
-            foreach (var diferencia in diferencias.Where(d => d.TfdUuid != null && uuidSet.Contains(d.TfdUuid)))
+            foreach (var doc in diferencias.Where(d => d.TfdUuid != null && uuidSet.Contains(d.TfdUuid)))
             {
-                var doc = await _uowAnaliza.SincronizacionDocsRepository.GetByIdAsync(diferencia.Id);
                 doc.Sincronizado = true;
-                await _uowAnaliza.SincronizacionDocsRepository.UpdateAsync(doc);
             }
+            await _uowAnaliza.Complete();
 
             _logger.LogInformation($"[MARK_SYNCED] {uuidSet.Count} UUIDs marcados como sincronizados (SincronizacionId: {sincronizacionId})");
         }

@@ -41,8 +41,8 @@ public class CfdiUuidSyncOptions
     /// </summary>
     public int MaxPaginasPorCorrida { get; set; } = 500;
 
-    /// <summary>Registros por página que pide el barrido de <c>CfdiSyncService</c>.</summary>
-    public int PageSize { get; set; } = 500;
+    /// <summary>Registros por página que pide el barrido de <c>CfdiSyncService</c>: los de <see cref="Limit"/>.</summary>
+    public int PageSize => Limit;
 
     /// <summary>UUIDs por lote de pólizas encolado.</summary>
     public int BatchSize { get; set; } = 100;

@@ -21,9 +21,10 @@ public class DtoSynchronizationDifference
     public static List<DtoSynchronizationDifference> FromSyncronizationDiff(SincronizacionSummary summary, AddSynchronizationResponse response)
     {
         var diffs = new List<DtoSynchronizationDifference>();
+        var docs = (summary?.Diferences ?? []).ToLookup(d => d.TfdUuid, StringComparer.OrdinalIgnoreCase);
         foreach (var presigned in response?.Presigneds ?? [])
         {
-            var doc = summary?.Diferences?.FirstOrDefault(d => string.Equals(d.TfdUuid, presigned.Uuid, StringComparison.OrdinalIgnoreCase));
+            var doc = docs[presigned.Uuid].FirstOrDefault();
             diffs.Add(new DtoSynchronizationDifference
             {
                 Id = doc?.Id ?? 0,
