@@ -1,6 +1,6 @@
 // Stands in for the storage behind the local SACI/ADD services: the companies it holds (read from
 // companies.json) with their documents, and the security sessions it handed out. In memory only;
-// other stand-in files may read it (AddStore.Companies, AddStore.Find).
+// other stand-in files may read it (AddStore.Companies, AddStore.Find, AddStore.FindDocument).
 using System.Collections.Concurrent;
 using System.Text.Json;
 
@@ -26,6 +26,9 @@ public static class AddStore
 
     public static Company Find(string guidEmpresa) =>
         Companies.TryGetValue(guidEmpresa ?? "", out var company) || TestCompanies.TryGetValue(guidEmpresa ?? "", out company) ? company : null;
+
+    public static Document FindDocument(string guidEmpresa, string guidDocumento) => Find(guidEmpresa)?.Snapshot()
+        .FirstOrDefault(d => string.Equals(d["GuidDocument"], guidDocumento, StringComparison.OrdinalIgnoreCase));
 
     public class Company
     {

@@ -1,7 +1,7 @@
 // Stands in for the Analiza cloud API (ApiAnalizaOptions.ApiUrlBase) less sync-jobs, JIT downloads and pólizas.
 // Headers: X-Tenant = base64(RFC or tenant), X-License = base64(licenseId); the tenant scopes what is listed.
 //   POST api/v1/cfdi/upload | api/v1/anexo24/upload (multipart: "fileIndexes" texts, "files" .zip or .xml)
-//   POST api/Cfdi/upload-zip-stream[?fileName=..&jobId=..] (multipart file(s), or the zip as the raw body)
+//   POST api/Cfdi/upload-zip-stream[?jobId=..] (multipart file(s))
 //     -> [{success, message, idArchivoCargado, nombre, tipoArchivo, estandarArchivo, tamanio, hash, estatus, fechaAlta,
 //     fileIndexInRequest}] one per file; every CFDI XML in a CFDI upload goes to the datalake (Datalake.Store);
 //     a CFDI file holding none -> success false.
@@ -100,12 +100,6 @@ public static class Cloud
                 await form.Files[i].CopyToAsync(buffer);
                 parts.Add((form.Files[i].FileName.Trim('"', '\\', '/'), buffer.ToArray(), i < indexes.Count ? indexes[i] : null));
             }
-        }
-        else
-        {
-            using var buffer = new MemoryStream();
-            await request.Body.CopyToAsync(buffer);
-            parts.Add((request.Query["fileName"].FirstOrDefault() ?? $"{Guid.NewGuid()}.zip", buffer.ToArray(), null));
         }
         if (parts.Count == 0) return Results.BadRequest(new { success = false, message = "No se recibieron archivos" });
 
@@ -242,7 +236,7 @@ public static class Cloud
             estado = true,
             fechaCreacion = DateTime.UtcNow,
             uuids,
-            presigneds = uuids.Where(u => Datalake.Docs.TryGetValue(u, out var d) && d.Xml != null)
+            presigneds = uuids.Where(u => Datalake.Docs.ContainsKey(u))
                 .Select(u => new { uuid = u, presigned = S3.Presign(request, u) }),
             detalles
         });

@@ -55,14 +55,14 @@ public static class Polizas
         app.MapGet("/api/CfdiUuidSync", CfdiUuidSync);
         app.MapGet(Documentos + "/referencias/{guidEmpresa}/{guidDocumento}", (string guidEmpresa, string guidDocumento) =>
         {
-            var document = Find(guidEmpresa, guidDocumento);
+            var document = AddStore.FindDocument(guidEmpresa, guidDocumento);
             if (document == null) return Results.NotFound(new { msg = $"El documento {guidDocumento} no existe en la empresa {guidEmpresa}" });
             if (document.ReferenciasFallan) return Results.Json(new { msg = "No se pudieron leer las referencias" }, statusCode: 500);
             lock (document.Referencias) return Results.Json(document.Referencias.ToList());
         });
         app.MapPost("/test/add/{guidEmpresa}/{guidDocumento}/polizas", (string guidEmpresa, string guidDocumento, NewPoliza poliza) =>
         {
-            var document = Find(guidEmpresa, guidDocumento);
+            var document = AddStore.FindDocument(guidEmpresa, guidDocumento);
             if (document == null) return Results.NotFound();
             var fecha = (poliza.Fecha ?? DateTime.Now).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             var guidPoliza = Guid.NewGuid().ToString().ToUpperInvariant();
@@ -82,16 +82,13 @@ public static class Polizas
         });
         app.MapPost("/test/add/{guidEmpresa}/{guidDocumento}/referencias/fail", (string guidEmpresa, string guidDocumento) =>
         {
-            var document = Find(guidEmpresa, guidDocumento);
+            var document = AddStore.FindDocument(guidEmpresa, guidDocumento);
             if (document == null) return Results.NotFound();
             document.ReferenciasFallan = true;
             return Results.Ok();
         });
         return app;
     }
-
-    static AddStore.Document Find(string guidEmpresa, string guidDocumento) => AddStore.Find(guidEmpresa)?.Snapshot()
-        .FirstOrDefault(d => string.Equals(d["GuidDocument"], guidDocumento, StringComparison.OrdinalIgnoreCase));
 
     static async Task<IResult> ReceiveBatch(HttpRequest request)
     {

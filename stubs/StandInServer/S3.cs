@@ -37,7 +37,7 @@ public static class S3
                 DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
             if (signedAt.AddSeconds(int.Parse(expires)) < DateTime.UtcNow)
                 return Denied("Request has expired");
-            if (!file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) || !Datalake.Docs.TryGetValue(uuid, out var cfdi) || cfdi.Xml == null)
+            if (!file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) || !Datalake.Docs.TryGetValue(uuid, out var cfdi))
                 return Results.Content("<Error><Code>NoSuchKey</Code><Message>The specified key does not exist.</Message></Error>",
                     "application/xml", statusCode: 404);
             return Results.Bytes(cfdi.Xml, "application/xml");

@@ -205,8 +205,7 @@ public static class Saci
 
     static async Task<IResult> Metadata(string guidEmpresa, string guidDocumento, HttpRequest request)
     {
-        var document = AddStore.Find(guidEmpresa)?.Snapshot()
-            .FirstOrDefault(d => string.Equals(d["GuidDocument"], guidDocumento, StringComparison.OrdinalIgnoreCase));
+        var document = AddStore.FindDocument(guidEmpresa, guidDocumento);
         if (document == null)
             return Results.NotFound(new { msg = $"El documento {guidDocumento} no existe en la empresa {guidEmpresa}" });
 

@@ -1,9 +1,8 @@
 // Stands in for the cloud's sync-jobs backend: jobs a test creates for a company and period, the differences and
 // progress the desktop worker reports, and the status that follows from them. Every {job} route takes the job id
-// as a last path segment (…/update-status/{jobId}) or as ?jobId=; writes accept POST, PUT or PATCH.
+// as a last path segment (…/update-status/{jobId}); writes accept POST or PATCH.
 //   POST /test/sync-jobs {companyName, addCompanyGuid, rfc, licenseId, startDate, endDate[, status]} -> the job (CREATED)
-//   GET|POST api/v1/sync-jobs/get-pending-sync-jobs (body: ["guid",..] or {anyName: ["guid",..]}; or
-//     ?availableAddCompanyIds=a,b) -> {success, jobs: [{jobId, status, createdAt, companyInfo {companyName,
+//   POST api/v1/sync-jobs/get-pending-sync-jobs {availableAddCompanyIds: ["guid",..]} -> {success, jobs: [{jobId, status, createdAt, companyInfo {companyName,
 //     addCompanyGuid, rfc, licenseId}, syncPeriod {startDate, endDate}}]}: CREATED and PENDING jobs of those companies
 //     (all when none is named), READY and IN_PROGRESS jobs of any company (the desktop fails those its ADD lacks).
 //   {job} update-status {status, updatedBy, startedAt, completedAt, reason, assignedWorkerId, workerVersion}
@@ -27,7 +26,7 @@ namespace Britevex.Analiza.StandInServer;
 public static class SyncJobs
 {
     const string Base = "/api/v1/sync-jobs/";
-    static readonly string[] Writes = ["POST", "PUT", "PATCH"];
+    static readonly string[] Writes = ["POST", "PATCH"];
     static readonly string[] OpenStatuses = ["CREATED", "READY", "IN_PROGRESS", "PENDING"];
 
     public record CompanyInfo(string CompanyName, string AddCompanyGuid, string Rfc, string LicenseId);
@@ -115,7 +114,7 @@ public static class SyncJobs
             Jobs[job.JobId] = job;
             return Results.Json(Slim(job));
         });
-        app.MapMethods(Base + "get-pending-sync-jobs", ["GET", "POST"], PendingJobs);
+        app.MapPost(Base + "get-pending-sync-jobs", PendingJobs);
         MapJob(app, "update-status", Writes, UpdateStatus);
         MapJob(app, "add-differences", Writes, AddDifferences);
         MapJob(app, "update-differences-progress", Writes, UpdateProgress);
@@ -132,25 +131,17 @@ public static class SyncJobs
 
     static void MapJob(WebApplication app, string name, string[] verbs, Func<Job, HttpRequest, Task<IResult>> handler)
     {
-        Task<IResult> Handle(Guid? jobId, HttpRequest request) =>
-            jobId is Guid id && Jobs.TryGetValue(id, out var job) ? handler(job, request)
-                : Task.FromResult(Results.NotFound(new { success = false, message = $"Job {jobId} no encontrado" }));
-        app.MapMethods(Base + name + "/{jobId:guid}", verbs, (Guid jobId, HttpRequest request) => Handle(jobId, request));
-        app.MapMethods(Base + name, verbs, (HttpRequest request) =>
-            Handle(Guid.TryParse(request.Query["jobId"], out var id) ? id : null, request));
+        app.MapMethods(Base + name + "/{jobId:guid}", verbs, (Guid jobId, HttpRequest request) =>
+            Jobs.TryGetValue(jobId, out var job) ? handler(job, request)
+                : Task.FromResult(Results.NotFound(new { success = false, message = $"Job {jobId} no encontrado" })));
     }
 
     static object Slim(Job job) => new { job.JobId, job.Status, job.CreatedAt, job.CompanyInfo, job.SyncPeriod };
 
     static async Task<IResult> PendingJobs(HttpRequest request)
     {
-        var guids = request.Query["availableAddCompanyIds"].SelectMany(v => v.Split(',')).ToList();
-        if (request.ContentLength > 0 || request.Headers.TransferEncoding.Count > 0)
-        {
-            var body = await JsonNode.ParseAsync(request.Body);
-            var list = body as JsonArray ?? (body as JsonObject)?.Select(p => p.Value).OfType<JsonArray>().FirstOrDefault();
-            if (list != null) guids.AddRange(list.Select(g => g.ToString()));
-        }
+        var body = await JsonNode.ParseAsync(request.Body);
+        var guids = body?["availableAddCompanyIds"]?.AsArray().Select(g => g.ToString()).ToList() ?? new();
         var jobs = Jobs.Values.Where(j => OpenStatuses.Contains(j.Status)
                 && (guids.Count == 0 || j.Status is "READY" or "IN_PROGRESS" || guids.Contains(j.CompanyInfo.AddCompanyGuid, StringComparer.OrdinalIgnoreCase)))
             .OrderBy(j => j.CreatedAt).Select(Slim).ToList();
@@ -182,7 +173,7 @@ public static class SyncJobs
         {
             foreach (var d in body.Diferencias ?? new())
             {
-                if (d.Sistema == "DATALAKE" && Datalake.Docs.TryGetValue(d.Uuid ?? "", out var cfdi) && cfdi.Xml != null)
+                if (d.Sistema == "DATALAKE" && Datalake.Docs.ContainsKey(d.Uuid ?? ""))
                     d.PresignedUrl = S3.Presign(request, d.Uuid);
                 job.Differences.RemoveAll(x => string.Equals(x.Uuid, d.Uuid, StringComparison.OrdinalIgnoreCase) && x.Sistema == d.Sistema);
                 job.Differences.Add(d);

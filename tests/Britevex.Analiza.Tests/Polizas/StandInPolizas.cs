@@ -25,9 +25,9 @@ public sealed class StandInPolizas : IDisposable
 
     public async Task ToDatalakeAsync(IEnumerable<(string Uuid, string Xml)> cfdis)
     {
-        using var request = new HttpRequestMessage(HttpMethod.Post, $"api/Cfdi/upload-zip-stream?fileName={Guid.NewGuid():N}.zip")
+        using var request = new HttpRequestMessage(HttpMethod.Post, "api/Cfdi/upload-zip-stream")
         {
-            Content = new ByteArrayContent(Cfdis.Zip(cfdis))
+            Content = new MultipartFormDataContent { { new ByteArrayContent(Cfdis.Zip(cfdis)), "file", $"{Guid.NewGuid():N}.zip" } }
         };
         request.Headers.Add("X-Tenant", Convert.ToBase64String(Encoding.UTF8.GetBytes(Rfc)));
         (await _http.SendAsync(request)).EnsureSuccessStatusCode();
