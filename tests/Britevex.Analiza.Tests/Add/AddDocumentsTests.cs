@@ -1,6 +1,7 @@
 using Britevex.Analiza.App.Domain.Abstractions;
 using Britevex.Analiza.App.Domain.Enumerations;
 using Britevex.Analiza.App.Domain.Models;
+using Britevex.Analiza.Tests.Cloud;
 using Britevex.Analiza.Tests.Support;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -33,21 +34,7 @@ public class AddDocumentsTests : IClassFixture<AppContainerFixture>, IDisposable
     private string WriteCfdi(string uuid, string rfcEmisor, DateTime fecha, decimal total)
     {
         var path = Path.Combine(_dir, uuid + ".xml");
-        File.WriteAllText(path, $"""
-            <?xml version="1.0" encoding="utf-8"?>
-            <cfdi:Comprobante xmlns:cfdi="http://www.sat.gob.mx/cfd/4" xmlns:tfd="http://www.sat.gob.mx/TimbreFiscalDigital"
-              Version="4.0" Serie="A" Folio="7" Fecha="{fecha:yyyy-MM-ddTHH:mm:ss}" SubTotal="{total:0.00}" Moneda="MXN"
-              Total="{total:0.00}" TipoDeComprobante="I" Exportacion="01" LugarExpedicion="64000">
-              <cfdi:Emisor Rfc="{rfcEmisor}" Nombre="EMISOR DE PRUEBA" RegimenFiscal="601" />
-              <cfdi:Receptor Rfc="XAXX010101000" Nombre="PUBLICO EN GENERAL" DomicilioFiscalReceptor="64000" RegimenFiscalReceptor="616" UsoCFDI="S01" />
-              <cfdi:Conceptos>
-                <cfdi:Concepto ClaveProdServ="01010101" Cantidad="1" ClaveUnidad="ACT" Descripcion="Servicio" ValorUnitario="{total:0.00}" Importe="{total:0.00}" ObjetoImp="01" />
-              </cfdi:Conceptos>
-              <cfdi:Complemento>
-                <tfd:TimbreFiscalDigital Version="1.1" UUID="{uuid}" FechaTimbrado="{fecha:yyyy-MM-ddTHH:mm:ss}" RfcProvCertif="SAT970701NN3" NoCertificadoSAT="00001000000505211329" SelloCFD="x" SelloSAT="y" />
-              </cfdi:Complemento>
-            </cfdi:Comprobante>
-            """);
+        File.WriteAllText(path, Cfdis.Xml(uuid, rfcEmisor, "XAXX010101000", fecha, total));
         return path;
     }
 

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using Britevex.Analiza.App.Application.Auth;
 using Britevex.Analiza.App.Domain.Abstractions;
 using Britevex.Analiza.App.Domain.Auth;
@@ -19,30 +17,16 @@ public class SignInTests
     private static AppContainerFixture Programa(string clientSecret = null)
     {
         var app = new AppContainerFixture();
-        var seccion = $"AuthConfig:{app.Configuration["AnalizaEnvironment"]}:";
-        var puerto = new TcpListener(IPAddress.Loopback, 0);
-        puerto.Start();
-        app.Configuration[seccion + "RedirectUrl"] = $"http://127.0.0.1:{((IPEndPoint)puerto.LocalEndpoint).Port}/";
-        puerto.Stop();
+        app.RedirectToFreePort();
         if (clientSecret != null)
-            app.Configuration[seccion + "ClientSecret"] = clientSecret;
+            app.Configuration[$"AuthConfig:{app.Configuration["AnalizaEnvironment"]}:ClientSecret"] = clientSecret;
         return app;
     }
 
-    // The browser: follows the authorize address to the provider's redirect, then calls the loopback listener.
     private static ILoginUser Usuario(IServiceProvider services)
     {
         var usuario = services.GetRequiredService<ILoginUser>();
-        ((LoginUser)usuario).OpenBrowser = uri => Task.Run(async () =>
-        {
-            using var navegador = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            var redireccion = (await navegador.GetAsync(uri)).Headers.Location;
-            for (var intento = 0; ; intento++)
-            {
-                try { await navegador.GetAsync(redireccion); return; }
-                catch (HttpRequestException) when (intento < 50) { await Task.Delay(100); }
-            }
-        });
+        AppContainerFixture.PlayBrowser((LoginUser)usuario);
         return usuario;
     }
 

@@ -11,6 +11,7 @@ using Britevex.Analiza.App.Domain.Dtos;
 using Britevex.Analiza.App.Domain.Entities;
 using Britevex.Analiza.App.Domain.Enumerations;
 using Britevex.Analiza.App.Infrastructure.DependencyInjection;
+using Britevex.Analiza.Tests.Cloud;
 using Britevex.Analiza.Tests.Support;
 using Britevex.GarbeDor.EvtBus.Abstractions;
 using LiteDB;
@@ -82,14 +83,8 @@ public sealed class ScannerFilesTests : IAsyncLifetime
         Directory.CreateDirectory(_opciones.ScanPathProcessing);
     }
 
-    private static string Cfdi(string emisor, string receptor, bool timbrado = true, string uuid = null) => $"""
-        <?xml version="1.0" encoding="utf-8"?>
-        <cfdi:Comprobante xmlns:cfdi="http://www.sat.gob.mx/cfd/4" xmlns:tfd="http://www.sat.gob.mx/TimbreFiscalDigital" Version="4.0" Fecha="2022-03-15T10:00:00" SubTotal="100.00" Moneda="MXN" Total="116.00" TipoDeComprobante="I" MetodoPago="PUE" NoCertificado="30001000000500003416" Exportacion="01" LugarExpedicion="64000">
-          <cfdi:Emisor Rfc="{emisor}" Nombre="EMISOR" RegimenFiscal="601" />
-          <cfdi:Receptor Rfc="{receptor}" Nombre="RECEPTOR" DomicilioFiscalReceptor="64000" RegimenFiscalReceptor="601" UsoCFDI="G03" />
-          {(timbrado ? $"""<cfdi:Complemento><tfd:TimbreFiscalDigital Version="1.1" UUID="{uuid ?? Guid.NewGuid().ToString().ToUpperInvariant()}" FechaTimbrado="2022-03-15T10:05:00" RfcProvCertif="SAT970701NN3" NoCertificadoSAT="00001000000505211329" SelloCFD="x" SelloSAT="y" /></cfdi:Complemento>""" : "")}
-        </cfdi:Comprobante>
-        """;
+    private static string Cfdi(string emisor, string receptor, bool timbrado = true, string uuid = null) =>
+        Cfdis.Xml(uuid ?? Cfdis.NewUuid(), emisor, receptor, new DateTime(2022, 3, 15, 10, 0, 0), 116m, timbrado);
 
     private async Task Ejecutar()
     {

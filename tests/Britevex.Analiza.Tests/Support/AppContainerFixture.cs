@@ -1,7 +1,8 @@
-using Britevex.Analiza.App.Data;
+using System.Net;
+using System.Net.Sockets;
+using Britevex.Analiza.App.Application.Auth;
 using Britevex.Analiza.App.Infrastructure.DependencyInjection;
 using Microsoft.Data.Sqlite;
-using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -28,10 +29,29 @@ public sealed class AppContainerFixture : IDisposable
         var services = new ServiceCollection();
         services.AddLogging().AddBritevexAnaliza(Configuration);
         Services = services.BuildServiceProvider();
-
-        using var scope = Services.CreateScope();
-        scope.ServiceProvider.GetRequiredService<BritevexAnalizaDbContext>().Database.Migrate();
+        Services.MigrateBritevexAnaliza();
     }
+
+    /// <summary>Points the sign-in's loopback listener (RedirectUrl) at a free port.</summary>
+    public void RedirectToFreePort()
+    {
+        var puerto = new TcpListener(IPAddress.Loopback, 0);
+        puerto.Start();
+        Configuration[$"AuthConfig:{Configuration["AnalizaEnvironment"]}:RedirectUrl"] = $"http://127.0.0.1:{((IPEndPoint)puerto.LocalEndpoint).Port}/";
+        puerto.Stop();
+    }
+
+    /// <summary>The browser of a sign-in: follows the authorize address to the provider's redirect, then calls the loopback listener.</summary>
+    public static void PlayBrowser(LoginUser usuario) => usuario.OpenBrowser = uri => Task.Run(async () =>
+    {
+        using var navegador = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+        var redireccion = (await navegador.GetAsync(uri)).Headers.Location;
+        for (var intento = 0; ; intento++)
+        {
+            try { await navegador.GetAsync(redireccion); return; }
+            catch (HttpRequestException) when (intento < 50) { await Task.Delay(100); }
+        }
+    });
 
     public void Dispose()
     {

@@ -1,6 +1,4 @@
-using System.Net;
 using System.Net.Http.Json;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using Britevex.Analiza.App.Application.Auth;
 using Britevex.Analiza.App.Domain.Abstractions;
@@ -25,23 +23,11 @@ public static class SyncSetup
     /// <summary>The program's own sign-in (code flow on a free loopback port); the test plays the browser.</summary>
     public static async Task<LoginUser> SignInAsync(AppContainerFixture app)
     {
-        var puerto = new TcpListener(IPAddress.Loopback, 0);
-        puerto.Start();
-        app.Configuration[$"AuthConfig:{app.Configuration["AnalizaEnvironment"]}:RedirectUrl"] = $"http://127.0.0.1:{((IPEndPoint)puerto.LocalEndpoint).Port}/";
-        puerto.Stop();
+        app.RedirectToFreePort();
         var usuario = app.Services.GetRequiredService<LoginUser>();
         if (usuario.IdentidadBritevex != null)
             return usuario;
-        usuario.OpenBrowser = uri => Task.Run(async () =>
-        {
-            using var navegador = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            var redireccion = (await navegador.GetAsync(uri)).Headers.Location;
-            for (var intento = 0; ; intento++)
-            {
-                try { await navegador.GetAsync(redireccion); return; }
-                catch (HttpRequestException) when (intento < 50) { await Task.Delay(100); }
-            }
-        });
+        AppContainerFixture.PlayBrowser(usuario);
         Assert.True(usuario.GetUserCode());
         Assert.True(await usuario.GetIdentity(usuario.UserCode));
         return usuario;
