@@ -4,7 +4,6 @@ using Britevex.Analiza.App.Domain.Abstractions.Data;
 using Britevex.Analiza.App.Domain.Entities;
 using Britevex.Analiza.App.Domain.Models;
 using Britevex.Analiza.App.Domain.Dtos;
-using Britevex.Analiza.App.Domain.Enumerations;
 using Microsoft.Extensions.Logging;
 using System.Net.Http;
 using System.Text.Json;
@@ -27,8 +26,7 @@ public partial class SynchronizationService : ISynchronizationService
     private DtoAddCompany _dtoAddcompany;
 
     // Tipos de comprobante que se concilian: Ingresos, Egresos, Pagos y Nóminas
-    private static readonly List<string> TiposComprobantes =
-        new[] { TipoComprobante.Ingreso, TipoComprobante.Egreso, TipoComprobante.Pago, TipoComprobante.Nomina }.Select(t => t.DbValue).ToList();
+    private static readonly List<string> TiposComprobantes = new() { "I", "E", "P", "N" };
 
     public SynchronizationService(
         IAddService addService

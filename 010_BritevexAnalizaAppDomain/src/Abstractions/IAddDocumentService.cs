@@ -33,13 +33,13 @@ public interface IAddDocumentService
     /// reconocer al sincronizar.
     /// </param>
     /// <returns>
-    /// Tupla con (exito, guid, guid de empresa). <c>guid</c> es el GUID que SAAC-DIGITAL terminó
+    /// Tupla con (exito, mensaje, guid). <c>guid</c> es el GUID que SAAC-DIGITAL terminó
     /// asignando al documento (el <c>knownGuid</c> recibido si se quedó vacío y es válido; el
     /// generado por SAAC en otro caso). Se devuelve en éxito y en reenvío exitoso para que el
     /// caller pueda persistirlo. <c>null</c> solo si la operación falla o no se pudo
     /// determinar el GUID real.
     /// </returns>
-    Task<(bool Success, string? GuidDocument, string? GuidEmpresa)> CreateDocumentAsync(
+    Task<(bool success, string message, string guidDocumento)> CreateDocumentAsync(
         string guidEmpresa,
         string filePath,
         string tipoDocumento = "cfdi",

@@ -30,7 +30,7 @@ public class AddServiceTests : IClassFixture<AppContainerFixture>, IDisposable
         {
             var path = Path.Combine(_dir, uuid + ".xml");
             await File.WriteAllTextAsync(path, xml);
-            Assert.True((await documents.CreateDocumentAsync(company.CompanyGuid, path)).Success);
+            Assert.True((await documents.CreateDocumentAsync(company.CompanyGuid, path)).success);
         }
 
         var add = _scope.ServiceProvider.GetRequiredService<IAddService>();

@@ -20,7 +20,7 @@ public class AddDocumentService : IAddDocumentService
         _logger = logger;
     }
 
-    public async Task<(bool Success, string? GuidDocument, string? GuidEmpresa)> CreateDocumentAsync(string guidEmpresa, string filePath, string tipoDocumento = "cfdi", string? knownGuid = null)
+    public async Task<(bool success, string message, string guidDocumento)> CreateDocumentAsync(string guidEmpresa, string filePath, string tipoDocumento = "cfdi", string? knownGuid = null)
     {
         var endpoint = _saciService.GetDocumentsEnpoint()?.TrimEnd('/');
         var url = $"{endpoint}/files/{guidEmpresa}/{tipoDocumento}";
