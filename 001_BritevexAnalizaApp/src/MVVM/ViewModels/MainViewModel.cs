@@ -337,8 +337,8 @@ public partial class MainViewModel : ObservableObject
         try
         {            
             // Looks up the recurring job by the id "AutoSynchronization" in Hangfire storage.
-            var recurring = JobStorage.Current
-                .GetConnection()
+            using var connection = JobStorage.Current.GetConnection();
+            var recurring = connection
                 .GetRecurringJobs()
                 .FirstOrDefault(x => x.Id == "AutoSynchronization");
 
