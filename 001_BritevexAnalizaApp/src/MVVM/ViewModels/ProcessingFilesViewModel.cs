@@ -62,7 +62,9 @@ public partial class ProcessingFilesViewModel : ObservableObject
             if (metadataFile != null)
             {
                 CurrentFile = metadataFile.Name;
-                CurrentDirectory = metadataFile.ProcessingPath.Replace(metadataFile.Name, string.Empty);
+                CurrentDirectory = metadataFile.ProcessingPath.EndsWith(metadataFile.Name, StringComparison.Ordinal)
+                    ? metadataFile.ProcessingPath.Substring(0, metadataFile.ProcessingPath.Length - metadataFile.Name.Length)
+                    : metadataFile.ProcessingPath;
             }
 
             // The handler does only synchronous work, and this await satisfies the async delegate
@@ -97,7 +99,7 @@ public partial class ProcessingFilesViewModel : ObservableObject
     {
         try
         {
-            var connection = JobStorage.Current.GetConnection();
+            using var connection = JobStorage.Current.GetConnection();
             var recurringJobs = connection.GetRecurringJobs();
             return DateTime.Now;
         }
