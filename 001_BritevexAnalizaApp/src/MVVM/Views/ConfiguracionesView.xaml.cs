@@ -36,9 +36,9 @@ namespace Britevex.Analiza.App.MVVM.Views
             // once.
             viewModel!.Busy("Cargando configuraciones...");
 
-            workerConfiguraciones.DoWork += async (s, _) =>
+            workerConfiguraciones.DoWork += (s, _) =>
             {
-                await viewModel!.LoadConfiguraciones();
+                viewModel!.LoadConfiguraciones().GetAwaiter().GetResult();
             };
             workerConfiguraciones.RunWorkerCompleted += (s, _) =>
             {
