@@ -148,6 +148,11 @@ public partial class MainWindow : FWindow
                     viewModel.Unnocupied();
                     System.Windows.Application.Current.Shutdown();
                 }
+                else
+                {
+                    viewModel.Unnocupied();
+                    System.Windows.MessageBox.Show("No se pudo cerrar sesión correctamente", "Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+                }
             }
         }
     }
@@ -184,7 +189,14 @@ public partial class MainWindow : FWindow
                 };
                 bwLogin.RunWorkerCompleted += async (s, bwLoginArgs) =>
                 {
-                    // A null result counts as false, and then none of the sign-in steps below run.
+                    // An error or a false or null result ends the application before any sign-in step.
+                    if (bwLoginArgs.Error != null || !(bool)(bwLoginArgs.Result ?? false))
+                    {
+                        viewModel.Unnocupied();
+                        System.Windows.MessageBox.Show("No se pudo iniciar sesión correctamente, se cerrará la aplicación", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
+                        System.Windows.Application.Current.Shutdown();
+                        return;
+                    }
                     if ((bool)(bwLoginArgs.Result ?? false))
                     {
                         viewModel.LoginSuccess = await viewModel.LoginUser.GetIdentity(viewModel.LoginUser.UserCode);
