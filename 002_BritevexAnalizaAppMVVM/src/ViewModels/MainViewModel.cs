@@ -184,7 +184,8 @@ public partial class MainViewModel : ObservableObject
     {
         try
         {
-            var recurringJobs = JobStorage.Current.GetConnection().GetRecurringJobs();
+            using var connection = JobStorage.Current.GetConnection();
+            var recurringJobs = connection.GetRecurringJobs();
             var job = recurringJobs.FirstOrDefault(x => x.Id == "ScannerFiles");
             if (job is null)
             {
