@@ -140,6 +140,12 @@ namespace Britevex.Analiza.App.MVVM.Views
                 viewModel.Unnocupied();
                 Application.Current.Shutdown();
             }
+            else
+            {
+                viewModel.Unnocupied();
+                MessageBox.Show("No se pudo cerrar sesión, inténtelo de nuevo", "Error",
+                    MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
@@ -183,10 +189,14 @@ namespace Britevex.Analiza.App.MVVM.Views
             };
             bwLogin.RunWorkerCompleted += async (s, bwLoginArgs) =>
             {
-                // Anything other than a boxed true, such as false or null, returns before identity
-                // or companies are loaded.
-                if (bwLoginArgs.Result is not true)
+                // An error, a cancellation or anything other than a boxed true, such as false or
+                // null, ends the application before identity or companies are loaded.
+                if (bwLoginArgs.Error != null || bwLoginArgs.Cancelled || bwLoginArgs.Result is not true)
                 {
+                    viewModel.Unnocupied();
+                    MessageBox.Show("No se pudo iniciar sesión correctamente, se cerrará la aplicación", "Error",
+                        MessageBoxButton.OK, MessageBoxImage.Error);
+                    Application.Current.Shutdown();
                     return;
                 }
 
@@ -204,12 +214,14 @@ namespace Britevex.Analiza.App.MVVM.Views
                     MessageBox.Show("No se pudo iniciar sesión correctamente, se cerrará la aplicación", "Error",
                         MessageBoxButton.OK, MessageBoxImage.Error);
                     Application.Current.Shutdown();
+                    return;
                 }
 
                 var hasCompaniesToProcess = await viewModel.LoadCompaniesAsync();
                 if (hasCompaniesToProcess is false)
                 {
                     this.NoCompaniesMessage();
+                    return;
                 }
 
                 // Both sign-in paths use the same order: navigate, register recurring jobs, read
@@ -235,6 +247,7 @@ namespace Britevex.Analiza.App.MVVM.Views
                 if (hasCompaniesToProcess is false)
                 {
                     this.NoCompaniesMessage();
+                    return;
                 }
 
                 viewModel.RedirectToWithSecurityBrain();
