@@ -27,6 +27,7 @@ public partial class SincronizacionAddView : UserControl
     {
         if (DataContext is SincronizacionAddViewModel viewModel)
         {
+            viewModel.OnExecuteSyncronizationResult -= this.ViewModel_OnExecuteSyncronizationResult;
             viewModel.OnExecuteSyncronizationResult += this.ViewModel_OnExecuteSyncronizationResult;
             await Task.Run(async () => 
             {
