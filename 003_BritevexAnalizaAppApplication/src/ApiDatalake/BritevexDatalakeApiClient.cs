@@ -125,9 +125,8 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
         catch (System.Exception ex)
         {
             _logger.LogError(ex, "Error al obtener los comprobantes totales");
+            throw;
         }
-
-        return 0;
     }
 
     public async Task<System.Tuple<int, decimal>> GetPueTotalesAsync()
@@ -135,13 +134,18 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
         var req = @"
             query GetTotalesPUE {
                 comprobante (
-                    first: 2147483647
+                    first: " + PAGE_SIZE + @"
+                    {{AFTER_CLAUSE}}
                     where: {
                         and: { metodo_pago: { eq: ""PUE"" }}
                     }
                 ) 
                 {
                     totalCount
+                    pageInfo {
+                        hasNextPage
+                        endCursor
+                    }
                     nodes {
                         tfd_uuid
                         emisor_rfc
@@ -157,24 +161,21 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
             }
         ";
 
-        var request = CreateRequest(req);
-
         try
         {
-            var response = await _client.SendQueryAsync<DlkResponse<DlkTotalesType>>(request);
+            var response = await ExecutePaginatedQueryAsync(req, null, "DATALAKE_PUE");
             decimal total = 0;
-            response.Data.ComprobanteType.Totales.ForEach(t =>
+            response.ForEach(t =>
             {
                 total += t.Total;
             });
-            return new System.Tuple<int, decimal>(response.Data.ComprobanteType.TotalCount, total);
+            return new System.Tuple<int, decimal>(response.Count, total);
         }
         catch (System.Exception ex)
         {
             _logger.LogError(ex, "Error al obtener los comprobantes totales");
+            throw;
         }
-
-        return new System.Tuple<int, decimal>(0, 0);
     }
 
     /// <summary>
@@ -214,7 +215,7 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
                             _logger.LogError($"[{logContext}] ❌ GraphQL Error: {error.Message}");
                         }
                     }
-                    break;
+                    throw new System.InvalidOperationException($"[{logContext}] Respuesta sin datos en página {pageNumber}");
                 }
                 
                 var pageData = response.Data.ComprobanteType;
@@ -247,7 +248,7 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
             catch (System.Exception ex)
             {
                 _logger.LogError(ex, $"[{logContext}] ❌ Error en página {pageNumber}: {ex.Message}");
-                break;
+                throw;
             }
             
         } while (cursor != null);
@@ -458,12 +459,17 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
         var req = @"
                 query GetTotalesTipoComprobante($tipoComprobante: String!) {
                   comprobante (
-                    first: 2147483647
+                    first: " + PAGE_SIZE + @"
+                    {{AFTER_CLAUSE}}
                     where: {
                         and: { tipo_comprobante: { eq: $tipoComprobante }}
                     }
                   ) {
                       totalCount
+                      pageInfo {
+                        hasNextPage
+                        endCursor
+                      }
                       nodes {
                         tfd_uuid
                         emisor_rfc
@@ -479,24 +485,21 @@ public class BritevexDatalakeApiClient : IBritevexDatalakeApiClient
                 }
         ";
 
-        var request = CreateRequest(req, new { tipoComprobante = tipoCompropante });
-
         try
         {
-            var response = await _client.SendQueryAsync<DlkResponse<DlkTotalesType>>(request);
+            var response = await ExecutePaginatedQueryAsync(req, new { tipoComprobante = tipoCompropante }, "DATALAKE_TIPO_TOTALES");
             decimal total = 0;
-            response.Data.ComprobanteType.Totales.ForEach(t =>
+            response.ForEach(t =>
                 {
                     total += t.Total;
                 }
             );
-            return new System.Tuple<int, decimal>(response.Data.ComprobanteType.TotalCount, total);
+            return new System.Tuple<int, decimal>(response.Count, total);
         }
         catch (System.Exception ex)
         {
             _logger.LogError(ex, "Error al obtener los comprobantes totales");
+            throw;
         }
-
-        return new System.Tuple<int, decimal>(0, 0);
     }
 }
