@@ -51,7 +51,7 @@ public class FileOperationsService : IFileOperationsService
             .WithBatchId(batchId)
             .Build();
 
-        switch (file.Extension)
+        switch (file.Extension.ToLowerInvariant())
         {
             case XML_EXTENSION:
                 await HandleXmlFile(fileList, dtoMetadataFile, file, processingPath);
@@ -185,7 +185,7 @@ public class FileOperationsService : IFileOperationsService
             var fileInfo = new FileInfo(file);
             var extension = Path.GetExtension(file);
 
-            if (extension == XML_EXTENSION)
+            if (string.Equals(extension, XML_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 _logger.LogInformation("Preprocessing file " + fileInfo.Name + " from ZIP " + originalFileName);
                 var metadataFile = await PreProcessFile(fileInfo, processingPath, outputPath, tenantId, licenseId,
@@ -198,7 +198,7 @@ public class FileOperationsService : IFileOperationsService
     private void HandleInvalidFile(List<DtoMetadataFile> fileList, string hashName, string index, string tenantId,
         string licenseId, Guid batchId, FileInfo file, string errorPath, string zipName)
     {
-        file.MoveTo(errorPath);
+        file.MoveTo(errorPath, true);
         _logger.LogError("File " + file.Name + " is not valid XML or ZIP file");
 
         var dtoMetadataFile = DtoMetadataFileBuilder.NewBuilder()
