@@ -297,7 +297,8 @@ public class PreprocessingFileService : IPreprocessingFileService
             catch (Exception ex)
             {
                 _logger.LogError(ex.Message);
-                var dtoWithError = dtoBuilder.WithStatus(FileStatus.Error)
+                var dtoWithError = dtoBuilder.WithProcessingPath(file.FullName)
+                    .WithStatus(FileStatus.Error)
                     .Build();
                 fileList.Add(dtoWithError);
             }
@@ -306,6 +307,8 @@ public class PreprocessingFileService : IPreprocessingFileService
         else if (string.Equals(file.Extension, ".zip", StringComparison.OrdinalIgnoreCase))
         {
             var zipFiles = new List<string>();
+            try
+            {
             using (Stream zipToOpen = File.Open(file.FullName, FileMode.Open))
             {
                 var pathZipTemp = Path.Combine(Path.GetTempPath(), file.Name.Replace(file.Extension, string.Empty).Replace(",", string.Empty));
@@ -339,6 +342,18 @@ public class PreprocessingFileService : IPreprocessingFileService
                     }
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "File " + file.Name + " is not valid ZIP file");
+                var dtoZipError = dtoBuilder
+                    .WithProcessingPath(file.FullName)
+                    .WithStatus(FileStatus.Error)
+                    .WithErrorMessage("File " + file.Name + " is not valid ZIP file")
+                    .Build();
+                fileList.Add(dtoZipError);
+                return fileList;
+            }
 
             if (File.Exists(scanPathFinalFile))
             {
@@ -363,6 +378,9 @@ public class PreprocessingFileService : IPreprocessingFileService
 
                     var dto = dtoBuilder
                         .WithHash(await fileZipInfo.GetHashNameAsync())
+                        .WithName(fileZipInfo.Name)
+                        .WithProcessingPath(fileZipInfo.FullName)
+                        .WithErrorFinalPath(Path.Combine(scanPathOuput, "Erroneos", fileZipInfo.Name))
                         .WithZipName(file.Name)
                         .WithStatus(FileStatus.Error)
                         .WithErrorMessage("File " + fileZipInfo.Name + " is not valid XML file in ZIP " + file.Name)
