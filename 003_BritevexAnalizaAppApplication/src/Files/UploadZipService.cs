@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
 using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using Britevex.Analiza.App.Domain.Dtos;
 using Britevex.Analiza.App.Application.Events;
 using Britevex.Analiza.App.Domain.Enumerations;
@@ -83,6 +84,7 @@ namespace Britevex.Analiza.App.Application.Files
             // Obtén un semáforo para este archivo específico para evitar doble acceso
             var fileLock = _fileAccessSemaphores.GetOrAdd(zip.ZipFullPath, _ => new SemaphoreSlim(1, 1));
             await fileLock.WaitAsync();
+            Exception uploadError = null;
 
             try
             {
@@ -145,6 +147,24 @@ namespace Britevex.Analiza.App.Application.Files
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Error processing ZIP file: " + zip.ZipFullPath);
+                uploadError = ex;
+
+                foreach (var dto in zip.Files)
+                {
+                    dto.Status = FileStatus.Error;
+                    dto.ErrorMessage = "UploadFileApi - " + ex.Message;
+                    dto.EndAt = DateTime.Now;
+
+                    try
+                    {
+                        await _metadataFileService.UpsertMetadataFileAsync(dto);
+                    }
+                    catch (Exception upsertEx)
+                    {
+                        _logger.LogError(upsertEx, "Error updating file status: " + dto.Name);
+                    }
+                    _endProcessingFileService.EnqueueEndProcessing(dto);
+                }
             }
             finally
             {
@@ -157,6 +177,13 @@ namespace Britevex.Analiza.App.Application.Files
             // Delete the ZIP file after processing
             try
             {
+                if (uploadError != null)
+                {
+                    _logger.LogWarning("ZIP file kept because its upload failed: " + zip.ZipFullPath);
+
+                    return;
+                }
+
                 if (!File.Exists(zip.ZipFullPath))
                 {
                     _logger.LogInformation("ZIP file does not exist or was already deleted: " + zip.ZipFullPath);
@@ -232,6 +259,11 @@ namespace Britevex.Analiza.App.Application.Files
                 // Release the file semaphore
                 _fileAccessSemaphores.TryGetValue(zip.ZipFullPath, out var semaphore);
                 semaphore?.Release();
+
+                if (uploadError != null)
+                {
+                    ExceptionDispatchInfo.Capture(uploadError).Throw();
+                }
             }
         }
     }
