@@ -161,7 +161,7 @@ namespace Britevex.Analiza.App.Application.Files
             if (!Directory.Exists(directoryPath))
                 Directory.CreateDirectory(directoryPath);
 
-            await File.WriteAllTextAsync(destinationPath, fileContent);
+            await File.WriteAllBytesAsync(destinationPath, await File.ReadAllBytesAsync(sourcePath));
 
             File.SetCreationTime(destinationPath, DateTime.Now);
             File.SetLastWriteTime(destinationPath, DateTime.Now);
@@ -183,7 +183,7 @@ namespace Britevex.Analiza.App.Application.Files
                     {
                         var fileInfo = new FileInfo(file);
                         string zipName = "";
-                        if (fileInfo.Extension == ZIP_EXTENSION)
+                        if (string.Equals(fileInfo.Extension, ZIP_EXTENSION, StringComparison.OrdinalIgnoreCase))
                         {
                             zipName = fileInfo.Name;
                         }
@@ -296,6 +296,8 @@ namespace Britevex.Analiza.App.Application.Files
                     if (fileInfo.Length == 0)
                     {
                         filesToRemove.Add(file);
+                        index++;
+                        continue;
                     }
 
                     var hashName = await fileInfo.GetHashNameAsync();
