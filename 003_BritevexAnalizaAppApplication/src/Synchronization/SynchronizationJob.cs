@@ -87,12 +87,12 @@ namespace Britevex.Analiza.App.Application.Synchronization
 
                 _logger.LogInformation($"[AUTOMATIC_SYNC] Empresas encontradas en ADD: {companies.Count}");
 
-                // Seleccionar empresa específica "Ferretera - v1.1"
-                var selectedCompany = companies.FirstOrDefault(c => c.Name == "Ferretera - v1.1");
+                // Seleccionar en ADD la empresa que corresponde a la empresa seleccionada por el usuario (por RFC)
+                var selectedCompany = companies.FirstOrDefault(c => string.Equals(c.Rfc, _loginUser.SelectedCompany.Rfc, StringComparison.OrdinalIgnoreCase));
 
                 if (selectedCompany == null)
                 {
-                    _logger.LogWarning("[AUTOMATIC_SYNC] Empresa 'Ferretera - v1.1' no encontrada en ADD");
+                    _logger.LogWarning("[AUTOMATIC_SYNC] Empresa con RFC '" + _loginUser.SelectedCompany.Rfc + "' no encontrada en ADD");
                     _logger.LogInformation("[AUTOMATIC_SYNC] Empresas disponibles: " + string.Join(", ", companies.Select(c => c.Name)));
                     return;
                 }
