@@ -61,6 +61,7 @@ public partial class SynchronizationService : ISynchronizationService
                 if (string.IsNullOrEmpty(doc.TfdUuid))
                 {
                     _logger.LogWarning("Se encontró un documento cancelado sin UUID, no se puede actualizar en ADD");
+                    result.Failed++;
                     continue;
                 }
                 
