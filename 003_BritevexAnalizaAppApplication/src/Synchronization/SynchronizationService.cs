@@ -168,7 +168,7 @@ public partial class SynchronizationService : ISynchronizationService
         {
             IdSincronizacionAnaliza = jobId,  // 🔧 GUARDAR jobId en IdSincronizacionAnaliza
             CompanyGuid = addCompanyGuid,
-            IdentidadBritevex = _loginUser.IdentidadBritevex.IdentityId.ToString(),
+            IdentidadBritevex = _loginUser.IdentidadBritevex?.IdentityId.ToString() ?? string.Empty,
             LicenseId = licenseId,
             Tenant = rfcParaDatalake,
             Start = start,
