@@ -13,7 +13,7 @@ namespace Britevex.Analiza.App.Infrastructure.Security
 
         public AesEncryptor(string key, string iv)
         {
-            if (key.Length < 32 && iv.Length < 16)
+            if (key.Length < 32 || iv.Length < 16)
                 throw new ArgumentException("La clave debe tener una longitud de 32 caracteres y el IV debe tener una longitud de 16 caracteres.");
 
             this.key = Convert.FromBase64String(key);
