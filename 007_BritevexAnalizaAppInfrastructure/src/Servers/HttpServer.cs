@@ -41,6 +41,7 @@ namespace Britevex.Analiza.App.Infrastructure.Servers
             {
                 _httpListener.Stop();
                 _httpListener.Abort();
+                _httpListener = new HttpListener();
             }
 
             _httpListener.Prefixes.Add(_serverUrl);
