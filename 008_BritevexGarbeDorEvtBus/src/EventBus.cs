@@ -51,9 +51,9 @@ namespace Britevex.GarbeDor.EvtBus
 
             if (suscriptions != null)
             {
-                // Unsubscribing from inside a handler modifies this list and makes the enumeration
-                // throw.
-                foreach (var suscription in suscriptions)
+                // A snapshot is enumerated, so handlers may subscribe or unsubscribe while
+                // publishing.
+                foreach (var suscription in suscriptions.ToList())
                 {
                     await suscription.Publish(evnt, args);
                 }
