@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Anexo24.Balanza13.Models;
 public class Ctas
 {
@@ -9,10 +11,10 @@ public class Ctas
 
     public Ctas(dynamic cta)
     {
-        decimal.TryParse(cta["SaldoIni"]?.Value, out decimal SaldoIni);
-        decimal.TryParse(cta["Debe"]?.Value, out decimal Debe);
-        decimal.TryParse(cta["Haber"]?.Value, out decimal Haber);
-        decimal.TryParse(cta["SaldoFin"]?.Value, out decimal SaldoFin);
+        decimal.TryParse(cta["SaldoIni"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal SaldoIni);
+        decimal.TryParse(cta["Debe"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal Debe);
+        decimal.TryParse(cta["Haber"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal Haber);
+        decimal.TryParse(cta["SaldoFin"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal SaldoFin);
 
         NumCta = (string)cta["NumCta"]?.Value;
         this.SaldoIni = SaldoIni;
