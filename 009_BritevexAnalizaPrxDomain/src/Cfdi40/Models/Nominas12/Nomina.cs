@@ -29,9 +29,9 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 
             Version = nodoNomina["Version"].Value;
             TipoNomina = nodoNomina["TipoNomina"].Value;
-            FechaPago = NominaHelpers.GetValidDate(nodoNomina["FechaPago"].Value);
-            FechaInicialPago = NominaHelpers.GetValidDate(nodoNomina["FechaInicialPago"].Value);
-            FechaFinalPago = NominaHelpers.GetValidDate(nodoNomina["FechaFinalPago"].Value);
+            FechaPago = (DateTime?)NominaHelpers.GetValidDate(nodoNomina["FechaPago"].Value) ?? default(DateTime);
+            FechaInicialPago = (DateTime?)NominaHelpers.GetValidDate(nodoNomina["FechaInicialPago"].Value) ?? default(DateTime);
+            FechaFinalPago = (DateTime?)NominaHelpers.GetValidDate(nodoNomina["FechaFinalPago"].Value) ?? default(DateTime);
 
             decimal dValue = 0;
             decimal.TryParse(nodoNomina["NumDiasPagados"].Value, out dValue);
