@@ -24,7 +24,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
             Serie = (string)nodoDocto["Serie"]?.Value;
             Folio = (string)nodoDocto["Folio"]?.Value;
             MonedaDR = (string)nodoDocto["MonedaDR"].Value;
-            EquivalenciaDR = decimal.TryParse((string)nodoDocto["EquivalenciaDR"]?.Value ?? "0", out decimal eq) ? eq : 0;
+            EquivalenciaDR = decimal.TryParse((string)nodoDocto["EquivalenciaDR"]?.Value, out decimal eq) ? eq : (decimal?)null;
             NumParcialidad = int.TryParse((string)nodoDocto["NumParcialidad"]?.Value ?? "0", out int np) ? np : 0;
             ImpSaldoAnt = decimal.TryParse((string)nodoDocto["ImpSaldoAnt"]?.Value ?? "0", out decimal isa) ? isa : 0;
             ImpPagado = decimal.TryParse((string)nodoDocto["ImpPagado"]?.Value ?? "0", out decimal ip) ? ip : 0;
