@@ -169,9 +169,12 @@ public class AddDocumentService : IAddDocumentService
 
         _logger.LogInformation($"[GET_DOCS] ✅ Documentos obtenidos: {result?.Documents?.Count ?? 0}");
 
-        foreach (var doc in result.Documents)
+        if (result?.Documents != null)
         {
-            doc.GuidCompany = guidEmpresa;
+            foreach (var doc in result.Documents)
+            {
+                doc.GuidCompany = guidEmpresa;
+            }
         }
         return result;
     }
@@ -478,7 +481,7 @@ public class AddDocumentService : IAddDocumentService
 
         _logger.LogInformation($"[BUILD_QUERY] Condiciones: {queryset}");
 
-        var queryparam = $"?columnas={columns}&queryset={queryset}&pag={query.Pagina}&rpp={query.RegistrosPorPagina}&tipodoc={query.TipoDocumento}";
+        var queryparam = $"?columnas={Uri.EscapeDataString(columns)}&queryset={Uri.EscapeDataString(queryset)}&pag={query.Pagina}&rpp={query.RegistrosPorPagina}&tipodoc={query.TipoDocumento}";
 
         return queryparam;
     }
@@ -700,13 +703,10 @@ public class AddDocumentService : IAddDocumentService
 
                 var url = $"{endpoint}/datas/{guidEmpresa}?columnas={columnas}&queryset={querySet}&pag=1&rpp={batchUuids.Length}&tipodoc=document";
 
-                if (_httpClient.DefaultRequestHeaders.Contains("ApplicationType"))
-                {
-                    _httpClient.DefaultRequestHeaders.Remove("ApplicationType");
-                }
-                _httpClient.DefaultRequestHeaders.Add("ApplicationType", "Contabilidad");
+                using var request = new HttpRequestMessage(HttpMethod.Get, url);
+                request.Headers.Add("ApplicationType", "Contabilidad");
 
-                var response = await _httpClient.GetAsync(url, ct);
+                var response = await _httpClient.SendAsync(request, ct);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -886,21 +886,14 @@ public class AddDocumentService : IAddDocumentService
             _httpClient.DefaultRequestHeaders.Add("ApplicationType", "Contabilidad");
 
             // Asegurar que el Accept header es correcto para ZIP
-            if (_httpClient.DefaultRequestHeaders.Contains("Accept"))
-            {
-                _httpClient.DefaultRequestHeaders.Remove("Accept");
-            }
-            _httpClient.DefaultRequestHeaders.Add("Accept", "application/zip");
+            using var request = new HttpRequestMessage(HttpMethod.Get, url);
+            request.Headers.Add("Accept", "application/zip");
 
             // Agregar header 'output'
-            if (_httpClient.DefaultRequestHeaders.Contains("output"))
-            {
-                _httpClient.DefaultRequestHeaders.Remove("output");
-            }
-            _httpClient.DefaultRequestHeaders.Add("output", "documentos.zip");
+            request.Headers.Add("output", "documentos.zip");
 
             // Realizar la solicitud GET
-            var response = await _httpClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
+            var response = await _httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
 
             if (response.IsSuccessStatusCode)
             {
