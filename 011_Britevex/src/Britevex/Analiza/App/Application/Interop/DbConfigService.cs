@@ -54,6 +54,7 @@ public class DbConfigService : IDbConfigService
         catch (Exception ex)
         {
             _logger.LogError(ex, "Error al leer archivo de configuración servidor");
+            contDbConfig = null;
         }
 
         return contDbConfig;
@@ -62,7 +63,7 @@ public class DbConfigService : IDbConfigService
     // Obtener el valor de la línea de configuración
     private string GetValue(string linea)
     {
-        string[] parts = linea.Split('=');
+        string[] parts = linea.Split('=', 2);
         if (parts.Length > 1)
         {
             return parts[1].Trim();
@@ -113,14 +114,15 @@ public class DbConfigService : IDbConfigService
             {
             0, 0, 0, 0, 0, 0, 0, 0}, (sbyte A_0) => (byte)A_0);
 
-            DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider
+            using DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider
             {
                 Key = key,
                 Mode = CipherMode.ECB,
                 Padding = PaddingMode.PKCS7
             };
 
-            return Encoding.UTF8.GetString(dESCryptoServiceProvider.CreateDecryptor().TransformFinalBlock(array, 0, array.Length));
+            using ICryptoTransform decryptor = dESCryptoServiceProvider.CreateDecryptor();
+            return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(array, 0, array.Length));
         }
         catch (Exception)
         {
