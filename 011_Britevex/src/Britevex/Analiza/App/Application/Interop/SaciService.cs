@@ -20,12 +20,12 @@ public class SaciService : ISaciService
 
     public string GetDocumentsEnpoint()
     {
-        if(_saciServerConfig == null)
+        if(_saciServerConfig == null || string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _saciServerConfig = GetSaciServerConfig();
         }
 
-        if (string.IsNullOrEmpty(_documentsEnpoint))
+        if (string.IsNullOrEmpty(_documentsEnpoint) && !string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _documentsEnpoint = _saciServerConfig.EndPoint + _addOptions.DocumentsOperation;
         }
@@ -34,12 +34,12 @@ public class SaciService : ISaciService
 
     public string GetSecurityEnpoint()
     {
-        if (_saciServerConfig == null)
+        if (_saciServerConfig == null || string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _saciServerConfig = GetSaciServerConfig();
         }
 
-        if (string.IsNullOrEmpty(_securityEnpoint))
+        if (string.IsNullOrEmpty(_securityEnpoint) && !string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _securityEnpoint = _saciServerConfig.EndPoint + _addOptions.SecurityOperation;
         }
@@ -48,12 +48,12 @@ public class SaciService : ISaciService
 
     public string GetStorageDigitalEnpoint()
     {
-        if (_saciServerConfig == null)
+        if (_saciServerConfig == null || string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _saciServerConfig = GetSaciServerConfig();
         }
 
-        if (string.IsNullOrEmpty(_storageDigitalEnpoint))
+        if (string.IsNullOrEmpty(_storageDigitalEnpoint) && !string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _storageDigitalEnpoint = _saciServerConfig.EndPoint + _addOptions.StorageDigitalOperation;
         }
@@ -62,12 +62,12 @@ public class SaciService : ISaciService
 
     public string GetMetadataEndpoint() 
     {
-        if (_saciServerConfig == null)
+        if (_saciServerConfig == null || string.IsNullOrEmpty(_saciServerConfig.EndPoint))
         {
             _saciServerConfig = GetSaciServerConfig();
         }
 
-        if (string.IsNullOrEmpty(_metadataEndpoint)) 
+        if (string.IsNullOrEmpty(_metadataEndpoint) && !string.IsNullOrEmpty(_saciServerConfig.EndPoint)) 
         {
             _metadataEndpoint = _saciServerConfig.EndPoint + _addOptions.MetadataOperation;
         }
