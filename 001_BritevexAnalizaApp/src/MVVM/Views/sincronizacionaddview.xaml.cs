@@ -21,6 +21,7 @@ public partial class SincronizacionAddView : UserControl
     {
         if (DataContext is SincronizacionAddViewModel viewModel)
         {
+            viewModel.OnExecuteSyncronizationResult -= ViewModel_OnExecuteSyncronizationResult;
             viewModel.OnExecuteSyncronizationResult += ViewModel_OnExecuteSyncronizationResult;
 
             // Init runs off the UI thread; the await resumes on the UI thread, where the command
