@@ -3,6 +3,7 @@ using Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
 {
@@ -195,7 +196,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
             }
         }
 
-        private decimal IsDecimal(dynamic value) => value != null ? decimal.Parse(value.Value) : 0;
+        private decimal IsDecimal(dynamic value) => value != null ? decimal.Parse(value.Value, CultureInfo.InvariantCulture) : 0;
 
         public Comprobante(dynamic comprobante)
         {

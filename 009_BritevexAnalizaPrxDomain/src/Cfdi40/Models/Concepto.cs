@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
@@ -29,13 +30,13 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
                 return;
 
             decimal cantidad = 0;
-            decimal.TryParse(nodoConcepto["Cantidad"]?.Value, out cantidad);
+            decimal.TryParse(nodoConcepto["Cantidad"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out cantidad);
             decimal valunitario = 0;
-            decimal.TryParse(nodoConcepto["ValorUnitario"]?.Value, out valunitario);
+            decimal.TryParse(nodoConcepto["ValorUnitario"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out valunitario);
             decimal importe = 0;
-            decimal.TryParse(nodoConcepto["Importe"]?.Value, out importe);
+            decimal.TryParse(nodoConcepto["Importe"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out importe);
             decimal descuento = 0;
-            decimal.TryParse((nodoConcepto["Descuento"]?.Value) is null ? "0" : (nodoConcepto["Descuento"]?.Value), out descuento);
+            decimal.TryParse((nodoConcepto["Descuento"]?.Value) is null ? "0" : (nodoConcepto["Descuento"]?.Value), NumberStyles.Number, CultureInfo.InvariantCulture, out descuento);
             this.ClaveProdServ = (string)(nodoConcepto["ClaveProdServ"]?.Value);
             this.NoIdentificacion = (string)(nodoConcepto["NoIdentificacion"]?.Value);
             this.Cantidad = cantidad;

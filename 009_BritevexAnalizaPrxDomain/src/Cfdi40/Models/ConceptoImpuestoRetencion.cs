@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
 {
     /// <summary>
@@ -33,13 +35,13 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
                 return;
 
             decimal baseResult;
-            decimal.TryParse(cir["Base"]?.Value, out baseResult);
+            decimal.TryParse(cir["Base"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out baseResult);
 
             decimal tasaOCuotaResult;
-            decimal.TryParse(cir["TasaOCuota"]?.Value, out tasaOCuotaResult);
+            decimal.TryParse(cir["TasaOCuota"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out tasaOCuotaResult);
 
             decimal importeResult;
-            decimal.TryParse(cir["Importe"]?.Value, out importeResult);
+            decimal.TryParse(cir["Importe"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out importeResult);
 
             Base = baseResult;
             Impuesto = cir["Impuesto"]?.Value;

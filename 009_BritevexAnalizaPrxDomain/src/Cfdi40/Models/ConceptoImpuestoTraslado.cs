@@ -1,4 +1,5 @@
 using System.Xml.XPath;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
 {
@@ -12,9 +13,9 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
         public ConceptoImpuestoTraslado(dynamic cit)
         {
             if (cit == null) return;
-            decimal.TryParse(cit["Base"].Value, out decimal _base);
-            decimal.TryParse(cit["TasaOCuota"]?.Value ?? "0", out decimal tasaOCuota);
-            decimal.TryParse(cit["Importe"]?.Value ?? "0", out decimal importe);
+            decimal.TryParse(cit["Base"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal _base);
+            decimal.TryParse(cit["TasaOCuota"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal tasaOCuota);
+            decimal.TryParse(cit["Importe"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importe);
             Base = _base;
             Impuesto = cit["Impuesto"];
             TipoFactor=cit["TipoFactor"];

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
 {
@@ -18,8 +19,8 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models
             Traslados = new List<ImpuestosTraslado>();
 
             decimal retenciones, traslados;
-            decimal.TryParse(nodoImpuestos["TotalImpuestosRetenidos"]?.Value ?? "0", out retenciones);
-            decimal.TryParse(nodoImpuestos["TotalImpuestosTrasladados"]?.Value ?? "0", out traslados);
+            decimal.TryParse(nodoImpuestos["TotalImpuestosRetenidos"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out retenciones);
+            decimal.TryParse(nodoImpuestos["TotalImpuestosTrasladados"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out traslados);
             TotalImpuestosRetenidos = retenciones;
             TotalImpuestosTrasladados = traslados;
 

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models;
 
 public class ImpuestosRetencion
@@ -9,7 +11,7 @@ public class ImpuestosRetencion
         if (nodoRetencion == null)
             return;
 
-        decimal.TryParse(nodoRetencion["Importe"]?.Value, out decimal importe);
+        decimal.TryParse(nodoRetencion["Importe"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importe);
         Importe = importe;
         Impuesto = nodoRetencion["Impuesto"]?.Value;
     }

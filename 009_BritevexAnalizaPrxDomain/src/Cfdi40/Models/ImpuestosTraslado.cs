@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models;
 
 public class ImpuestosTraslado
@@ -15,9 +17,9 @@ public class ImpuestosTraslado
       return;
     }
 
-    _ = decimal.TryParse(nodoTraslado["Base"].Value, out decimal baseValue);
-    _ = decimal.TryParse(nodoTraslado["TasaOCuota"]?.Value ?? "0", out decimal tasaCuotaValue);
-    _ = decimal.TryParse(nodoTraslado["Importe"]?.Value ?? "0", out decimal importeValue);
+    _ = decimal.TryParse(nodoTraslado["Base"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal baseValue);
+    _ = decimal.TryParse(nodoTraslado["TasaOCuota"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal tasaCuotaValue);
+    _ = decimal.TryParse(nodoTraslado["Importe"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importeValue);
 
     Base = baseValue;
     Impuesto = nodoTraslado["Impuesto"];

@@ -1,5 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Globalization;
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12;
 
 public class AccionesOTitulos
@@ -10,10 +11,10 @@ public class AccionesOTitulos
     {
         if (nodoAccionesOTitulos == null)
             return;
-        decimal.TryParse(nodoAccionesOTitulos["ValorMercado"]?.Value ?? "0", out decimal _ValorMercado);
+        decimal.TryParse(nodoAccionesOTitulos["ValorMercado"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal _ValorMercado);
         this.ValorMercado = _ValorMercado;
 
-        decimal.TryParse(nodoAccionesOTitulos["PrecioAlOtorgarse"]?.Value ?? "0", out decimal _PrecioAlOtorgarse);
+        decimal.TryParse(nodoAccionesOTitulos["PrecioAlOtorgarse"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal _PrecioAlOtorgarse);
         this.PrecioAlOtorgarse = _PrecioAlOtorgarse;
     }
 }

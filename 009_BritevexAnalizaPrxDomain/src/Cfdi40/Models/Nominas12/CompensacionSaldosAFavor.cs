@@ -1,5 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Globalization;
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12;
 
 public class CompensacionSaldosAFavor
@@ -11,13 +12,13 @@ public class CompensacionSaldosAFavor
     {
         if (nodoCompensacionSaldosAFavor == null)
             return;
-        decimal.TryParse(nodoCompensacionSaldosAFavor["SaldoAFavor"].Value, out decimal _SaldoAFavor);
+        decimal.TryParse(nodoCompensacionSaldosAFavor["SaldoAFavor"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal _SaldoAFavor);
         this.SaldoAFavor = _SaldoAFavor;
 
         int.TryParse(nodoCompensacionSaldosAFavor["Año"].Value, out int _Anio);
         this.Anio = _Anio;
 
-        decimal.TryParse(nodoCompensacionSaldosAFavor["RemanenteSalFav"].Value, out decimal _RemanenteSalFav);
+        decimal.TryParse(nodoCompensacionSaldosAFavor["RemanenteSalFav"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal _RemanenteSalFav);
         this.RemanenteSalFav = _RemanenteSalFav;
     }
 }

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
     public class Deduccion
@@ -16,7 +18,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
             TipoDeduccion = nodoDeduccion["TipoDeduccion"].Value;
             Clave = nodoDeduccion["Clave"].Value;
             Concepto = nodoDeduccion["Concepto"].Value;
-            decimal.TryParse(nodoDeduccion["Importe"].Value, out decimal valDecimal);
+            decimal.TryParse(nodoDeduccion["Importe"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal valDecimal);
             Importe = valDecimal;
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
@@ -13,10 +14,10 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
         {
             if (nodoDeducciones == null) { return; }
 
-            decimal.TryParse(nodoDeducciones["TotalOtrasDeducciones"]?.Value ?? "0", out decimal TotalOtrasDeducciones);
+            decimal.TryParse(nodoDeducciones["TotalOtrasDeducciones"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal TotalOtrasDeducciones);
             this.TotalOtrasDeducciones = TotalOtrasDeducciones;
 
-            decimal.TryParse(nodoDeducciones["TotalImpuestosRetenidos"]?.Value ?? "0", out decimal TotalImpuestosRetenidos);
+            decimal.TryParse(nodoDeducciones["TotalImpuestosRetenidos"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal TotalImpuestosRetenidos);
             this.TotalImpuestosRetenidos = TotalImpuestosRetenidos;
 
             InitDeduccion(nodoDeducciones);

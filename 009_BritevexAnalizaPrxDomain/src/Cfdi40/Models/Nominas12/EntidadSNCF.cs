@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
     public class EntidadSNCF
@@ -11,7 +13,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 
             OrigenRecurso = (string)nodoEntidadSNCF["OrigenRecurso"].Value;
 
-            decimal.TryParse(nodoEntidadSNCF["MontoRecursoPropio"]?.Value ?? "0", out decimal MontoRecursoPropio);
+            decimal.TryParse(nodoEntidadSNCF["MontoRecursoPropio"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal MontoRecursoPropio);
             this.MontoRecursoPropio = MontoRecursoPropio;
         }
     } 

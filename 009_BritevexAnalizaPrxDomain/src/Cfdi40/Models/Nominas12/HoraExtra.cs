@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
     public class HoraExtra
@@ -16,10 +18,10 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 
             TipoHoras = nodoHoraExtra["TipoHoras"].Value;
 
-            decimal.TryParse(nodoHoraExtra["HorasExtra"]?.Value ?? "0", out decimal horasExtra);
+            decimal.TryParse(nodoHoraExtra["HorasExtra"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal horasExtra);
             HorasExtra = horasExtra;
 
-            decimal.TryParse(nodoHoraExtra["ImportePagado"]?.Value ?? "0", out decimal importePagado);
+            decimal.TryParse(nodoHoraExtra["ImportePagado"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importePagado);
             ImportePagado = importePagado;
         }
     }

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
     public class JubilacionPensionRetiro
@@ -21,12 +23,12 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 				return;
 			}
 
-			decimal.TryParse((nodoJubilacionPensionRetiro["TotalUnaExhibicion"]?.Value ?? "0"), out decimal totalUnaExhibicion); TotalUnaExhibicion = totalUnaExhibicion;
-			decimal.TryParse((nodoJubilacionPensionRetiro["TotalParcialidad"]?.Value ?? "0"), out decimal totalParcialidad); TotalParcialidad = totalParcialidad;
-			decimal.TryParse((nodoJubilacionPensionRetiro["MontoDiario"]?.Value ?? "0"), out decimal montoDiario); MontoDiario = montoDiario;
+			decimal.TryParse((nodoJubilacionPensionRetiro["TotalUnaExhibicion"]?.Value ?? "0"), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal totalUnaExhibicion); TotalUnaExhibicion = totalUnaExhibicion;
+			decimal.TryParse((nodoJubilacionPensionRetiro["TotalParcialidad"]?.Value ?? "0"), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal totalParcialidad); TotalParcialidad = totalParcialidad;
+			decimal.TryParse((nodoJubilacionPensionRetiro["MontoDiario"]?.Value ?? "0"), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal montoDiario); MontoDiario = montoDiario;
 
-			decimal.TryParse(nodoJubilacionPensionRetiro["IngresoAcumulable"].Value, out decimal ingresoAcumulable); IngresoAcumulable = ingresoAcumulable;
-			decimal.TryParse(nodoJubilacionPensionRetiro["IngresoNoAcumulable"].Value, out decimal ingresoNoAcumulable); IngresoNoAcumulable = ingresoNoAcumulable;
+			decimal.TryParse(nodoJubilacionPensionRetiro["IngresoAcumulable"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal ingresoAcumulable); IngresoAcumulable = ingresoAcumulable;
+			decimal.TryParse(nodoJubilacionPensionRetiro["IngresoNoAcumulable"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal ingresoNoAcumulable); IngresoNoAcumulable = ingresoNoAcumulable;
 		}
 
 		#endregion

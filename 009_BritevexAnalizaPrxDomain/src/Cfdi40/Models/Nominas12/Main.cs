@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Dynamic;
 using Newtonsoft.Json.Linq;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12;
 
@@ -22,7 +23,7 @@ public class Incapacidad
         #pragma warning restore CS8601 // Existe un posible argumento de referencia nulo.
             
         // Tomar el importe
-        decimal.TryParse(nodoIncapacidad["ImporteMonetario"]?.Value ?? "0", out decimal importeMonetario);
+        decimal.TryParse(nodoIncapacidad["ImporteMonetario"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importeMonetario);
         ImporteMonetario = importeMonetario;
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
@@ -34,19 +35,19 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
             FechaFinalPago = (DateTime?)NominaHelpers.GetValidDate(nodoNomina["FechaFinalPago"].Value) ?? default(DateTime);
 
             decimal dValue = 0;
-            decimal.TryParse(nodoNomina["NumDiasPagados"].Value, out dValue);
+            decimal.TryParse(nodoNomina["NumDiasPagados"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out dValue);
             NumDiasPagados = dValue;
 
             var strValue = (string)(nodoNomina["TotalPercepciones"]?.Value ?? "0");
-            decimal.TryParse(strValue, out dValue);
+            decimal.TryParse(strValue, NumberStyles.Number, CultureInfo.InvariantCulture, out dValue);
             TotalPercepciones = dValue;
 
             strValue = (string)(nodoNomina["TotalDeducciones"]?.Value ?? "0");
-            decimal.TryParse(strValue, out dValue);
+            decimal.TryParse(strValue, NumberStyles.Number, CultureInfo.InvariantCulture, out dValue);
             TotalDeducciones = dValue;
 
             strValue = (string)(nodoNomina["TotalOtrosPagos"]?.Value ?? "0");
-            decimal.TryParse(strValue, out dValue);
+            decimal.TryParse(strValue, NumberStyles.Number, CultureInfo.InvariantCulture, out dValue);
             TotalOtrosPagos = dValue;
 
             InitNominaEmisor(nodoNomina);

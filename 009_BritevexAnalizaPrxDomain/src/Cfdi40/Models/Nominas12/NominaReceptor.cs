@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
@@ -49,8 +50,8 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
             PeriodicidadPago = nodoReceptor[("PeriodicidadPago")].Value;
             Banco = nodoReceptor[("Banco")]?.Value;
             CuentaBancaria = nodoReceptor[("CuentaBancaria")]?.Value;
-            decimal.TryParse(nodoReceptor[("SalarioBaseCotApor")]?.Value ?? "0", out decimal salarioBaseCotApor); SalarioBaseCotApor = salarioBaseCotApor;
-            decimal.TryParse(nodoReceptor[("SalarioDiarioIntegrado")]?.Value ?? "0", out decimal salarioDiarioIntegrado); SalarioDiarioIntegrado = salarioDiarioIntegrado;
+            decimal.TryParse(nodoReceptor[("SalarioBaseCotApor")]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal salarioBaseCotApor); SalarioBaseCotApor = salarioBaseCotApor;
+            decimal.TryParse(nodoReceptor[("SalarioDiarioIntegrado")]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal salarioDiarioIntegrado); SalarioDiarioIntegrado = salarioDiarioIntegrado;
             ClaveEntFed = nodoReceptor[("ClaveEntFed")].Value;
 
             InitSubContrataciones(nodoReceptor);

@@ -1,5 +1,6 @@
 #region Using Directives
 using Newtonsoft.Json;
+using System.Globalization;
 
 #endregion
 
@@ -15,7 +16,7 @@ public class OtroPago
     this.TipoOtroPago = (string) nodoOtroPago["TipoOtroPago"].Value;
     this.Clave = (string) nodoOtroPago["Clave"].Value;
     this.Concepto = (string) nodoOtroPago["Concepto"].Value;
-    decimal.TryParse(nodoOtroPago["Importe"].Value, out Decimal importe);
+    decimal.TryParse(nodoOtroPago["Importe"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out Decimal importe);
     this.Importe = importe;
     this.InitSubsidioAlEmpleo(nodoOtroPago);
     this.InitCompensasionSaldosAFavor(nodoOtroPago);

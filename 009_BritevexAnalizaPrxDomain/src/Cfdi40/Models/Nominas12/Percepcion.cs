@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12;
 public class Percepcion
@@ -20,9 +21,9 @@ public class Percepcion
         TipoPercepcion = nodoPercepcion?["TipoPercepcion"]?.Value;
         Clave = nodoPercepcion?["Clave"]?.Value;
         Concepto = nodoPercepcion?["Concepto"]?.Value;
-        _ = decimal.TryParse(nodoPercepcion?["ImporteGravado"]?.Value ?? "0", out decimal importeGravado);
+        _ = decimal.TryParse(nodoPercepcion?["ImporteGravado"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importeGravado);
         ImporteGravado = importeGravado;
-        _ = decimal.TryParse(nodoPercepcion?["ImporteExento"]?.Value ?? "0", out decimal importeExento);
+        _ = decimal.TryParse(nodoPercepcion?["ImporteExento"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importeExento);
         ImporteExento = importeExento;
         InitAccionesOTitulos(nodoPercepcion!);
         InitHorasExtras(nodoPercepcion!);

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
@@ -18,25 +19,25 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
         {
             if (nodoPercepciones == null) return;
 
-            decimal.TryParse(nodoPercepciones["TotalSueldos"]?.Value ?? "0", out decimal totalSueldos);
+            decimal.TryParse(nodoPercepciones["TotalSueldos"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal totalSueldos);
             TotalSueldos = totalSueldos;
 
             decimal.TryParse(
-                nodoPercepciones["TotalSeparacionIndemnizacion"]?.Value ?? "0",
+                nodoPercepciones["TotalSeparacionIndemnizacion"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture,
                 out decimal totalSeparacionIndemnizacion);
 
             TotalSeparacionIndemnizacion = totalSeparacionIndemnizacion;
 
             decimal.TryParse(
-                nodoPercepciones["TotalJubilacionPensionRetiro"]?.Value ?? "0",
+                nodoPercepciones["TotalJubilacionPensionRetiro"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture,
                 out decimal totalJubilacionPensionRetiro);
 
             TotalJubilacionPensionRetiro = totalJubilacionPensionRetiro;
 
-            decimal.TryParse(nodoPercepciones["TotalGravado"]?.Value, out decimal totalGravado);
+            decimal.TryParse(nodoPercepciones["TotalGravado"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal totalGravado);
             TotalGravado = totalGravado;
 
-            decimal.TryParse(nodoPercepciones["TotalExento"]?.Value, out decimal totalExento);
+            decimal.TryParse(nodoPercepciones["TotalExento"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal totalExento);
             TotalExento = totalExento;
 
             InitPercepcion(nodoPercepciones);

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
     public class SeparacionIndemnizacion
@@ -16,19 +18,19 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
         public SeparacionIndemnizacion(dynamic nodoSeparacionIndemnizacion)
         {
             if (nodoSeparacionIndemnizacion == null) { return; }
-            decimal.TryParse(nodoSeparacionIndemnizacion["TotalPagado"].Value, out decimal totalPagado);
+            decimal.TryParse(nodoSeparacionIndemnizacion["TotalPagado"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal totalPagado);
             TotalPagado = totalPagado;
 
             int.TryParse(nodoSeparacionIndemnizacion["NumAñosServicio"].Value, out int numAniosServicio);
             NumAniosServicio = numAniosServicio;
 
-            decimal.TryParse(nodoSeparacionIndemnizacion["UltimoSueldoMensOrd"].Value, out decimal ultimoSueldoMensOrd);
+            decimal.TryParse(nodoSeparacionIndemnizacion["UltimoSueldoMensOrd"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal ultimoSueldoMensOrd);
             UltimoSueldoMensOrd = ultimoSueldoMensOrd;
 
-            decimal.TryParse(nodoSeparacionIndemnizacion["IngresoAcumulable"].Value, out decimal ingresoAcumulable);
+            decimal.TryParse(nodoSeparacionIndemnizacion["IngresoAcumulable"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal ingresoAcumulable);
             IngresoAcumulable = ingresoAcumulable;
 
-            decimal.TryParse(nodoSeparacionIndemnizacion["IngresoNoAcumulable"].Value, out decimal ingresoNoAcumulable);
+            decimal.TryParse(nodoSeparacionIndemnizacion["IngresoNoAcumulable"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal ingresoNoAcumulable);
             IngresoNoAcumulable = ingresoNoAcumulable;
         }
     }

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
   public class SubContratacion
@@ -13,7 +15,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
         return;
 
       this.RfcLabora = nodoSubcontratacion["RfcLabora"].Value;
-      decimal.TryParse(nodoSubcontratacion["PorcentajeTiempo"]?.Value ?? "0", out decimal porcentaje);
+      decimal.TryParse(nodoSubcontratacion["PorcentajeTiempo"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal porcentaje);
       this.PorcentajeTiempo = porcentaje;
     }
   }

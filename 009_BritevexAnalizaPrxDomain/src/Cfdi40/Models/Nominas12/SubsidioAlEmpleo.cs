@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
 {
   public class SubsidioAlEmpleo
@@ -10,7 +12,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Nominas12
       if(nodoSubsidioAlEmpleo==null)
         return;
 
-      decimal.TryParse(nodoSubsidioAlEmpleo["SubsidioCausado"].Value, out decimal subsidio);
+      decimal.TryParse(nodoSubsidioAlEmpleo["SubsidioCausado"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal subsidio);
       this.SubsidioCausado = subsidio;
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 {
@@ -24,11 +25,11 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
             Serie = (string)nodoDocto["Serie"]?.Value;
             Folio = (string)nodoDocto["Folio"]?.Value;
             MonedaDR = (string)nodoDocto["MonedaDR"].Value;
-            EquivalenciaDR = decimal.TryParse((string)nodoDocto["EquivalenciaDR"]?.Value, out decimal eq) ? eq : (decimal?)null;
+            EquivalenciaDR = decimal.TryParse((string)nodoDocto["EquivalenciaDR"]?.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal eq) ? eq : (decimal?)null;
             NumParcialidad = int.TryParse((string)nodoDocto["NumParcialidad"]?.Value ?? "0", out int np) ? np : 0;
-            ImpSaldoAnt = decimal.TryParse((string)nodoDocto["ImpSaldoAnt"]?.Value ?? "0", out decimal isa) ? isa : 0;
-            ImpPagado = decimal.TryParse((string)nodoDocto["ImpPagado"]?.Value ?? "0", out decimal ip) ? ip : 0;
-            ImpSaldoInsoluto = decimal.TryParse((string)nodoDocto["ImpSaldoInsoluto"]?.Value ?? "0", out decimal isi) ? isi : 0;
+            ImpSaldoAnt = decimal.TryParse((string)nodoDocto["ImpSaldoAnt"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal isa) ? isa : 0;
+            ImpPagado = decimal.TryParse((string)nodoDocto["ImpPagado"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal ip) ? ip : 0;
+            ImpSaldoInsoluto = decimal.TryParse((string)nodoDocto["ImpSaldoInsoluto"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal isi) ? isi : 0;
             ObjetoImpDR = (string)nodoDocto["ObjetoImpDR"].Value;
 
             InitImpuestosDR(nodoDocto);

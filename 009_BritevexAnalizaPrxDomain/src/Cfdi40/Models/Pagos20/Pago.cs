@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20;
 
@@ -31,10 +32,10 @@ public class Pago
         MonedaP = nodoPago["MonedaP"].Value;
 
         decimal outConvert = 0;
-        decimal.TryParse(nodoPago["TipoCambioP"]?.Value ?? "0", out outConvert);
+        decimal.TryParse(nodoPago["TipoCambioP"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out outConvert);
         TipoCambioP = outConvert;
 
-        Monto = decimal.Parse(nodoPago["Monto"].Value);
+        Monto = decimal.Parse(nodoPago["Monto"].Value, CultureInfo.InvariantCulture);
 
         NumOperacion = nodoPago["NumOperacion"]?.Value;
         RfcEmisorCtaOrd = nodoPago["RfcEmisorCtaOrd"]?.Value;

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 {
     public class RetencionDR
@@ -19,11 +21,11 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
                 return;
             }
 
-            decimal.TryParse(nodoRetencionDR["BaseDR"].Value, out decimal baseDR);
+            decimal.TryParse(nodoRetencionDR["BaseDR"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal baseDR);
            
-            decimal.TryParse((nodoRetencionDR["TasaOCuotaDR"]?.Value ?? "0"), out decimal tasaOCuotaDR);
+            decimal.TryParse((nodoRetencionDR["TasaOCuotaDR"]?.Value ?? "0"), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal tasaOCuotaDR);
 
-            decimal.TryParse((nodoRetencionDR["ImporteDR"]?.Value ?? "0"), out decimal importeDR);
+            decimal.TryParse((nodoRetencionDR["ImporteDR"]?.Value ?? "0"), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal importeDR);
 
             BaseDR = baseDR;
             ImpuestoDR = nodoRetencionDR["ImpuestoDR"].Value;

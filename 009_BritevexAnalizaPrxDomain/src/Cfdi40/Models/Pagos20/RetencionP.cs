@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 {
   public class RetencionP
@@ -12,7 +14,7 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 
       decimal importeP;
 
-      decimal.TryParse(nodoRetencionP["ImporteP"]?.Value ?? "0", out importeP);
+      decimal.TryParse(nodoRetencionP["ImporteP"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out importeP);
 
       ImpuestoP = nodoRetencionP["ImpuestoP"].Value;
       ImporteP = importeP;

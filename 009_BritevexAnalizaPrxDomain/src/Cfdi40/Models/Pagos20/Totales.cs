@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 {
     public class Totales
@@ -11,37 +13,37 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 
             decimal tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalRetencionesIVA"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalRetencionesIVA"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalRetencionesIVA = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalRetencionesISR"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalRetencionesISR"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalRetencionesISR = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalRetencionesIEPS"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalRetencionesIEPS"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalRetencionesIEPS = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVA16"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVA16"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosBaseIVA16 = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosImpuestoIVA16"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosImpuestoIVA16"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosImpuestoIVA16 = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVA8"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVA8"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosBaseIVA8 = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosImpuestoIVA8"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosImpuestoIVA8"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosImpuestoIVA8 = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVA0"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVA0"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosBaseIVA0 = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosImpuestoIVA0"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosImpuestoIVA0"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosImpuestoIVA0 = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVAExento"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["TotalTrasladosBaseIVAExento"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.TotalTrasladosBaseIVAExento = tempDecimal;
 
-            decimal.TryParse(nodoTotalesPago["MontoTotalPagos"]?.Value ?? "0", out tempDecimal);
+            decimal.TryParse(nodoTotalesPago["MontoTotalPagos"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out tempDecimal);
             this.MontoTotalPagos = tempDecimal;
         }
 

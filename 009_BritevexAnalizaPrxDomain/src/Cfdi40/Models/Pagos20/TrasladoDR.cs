@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
 {
@@ -16,9 +17,9 @@ namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20
                 return;
             };
 
-            decimal.TryParse(nodoTrasladoDR["BaseDR"].Value, out decimal trasladoDR_BaseDR);
-            decimal.TryParse(nodoTrasladoDR["TasaOCuotaDR"]?.Value ?? "0", out decimal trasladoDR_TasaOCuotaDR);
-            decimal.TryParse(nodoTrasladoDR["ImporteDR"]?.Value ?? "0", out decimal trasladoDR_ImporteDR);
+            decimal.TryParse(nodoTrasladoDR["BaseDR"].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal trasladoDR_BaseDR);
+            decimal.TryParse(nodoTrasladoDR["TasaOCuotaDR"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal trasladoDR_TasaOCuotaDR);
+            decimal.TryParse(nodoTrasladoDR["ImporteDR"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture, out decimal trasladoDR_ImporteDR);
 
             BaseDR = trasladoDR_BaseDR;
             ImpuestoDR = nodoTrasladoDR["ImpuestoDR"]?.Value ?? string.Empty;

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Britevex.Analiza.Prx.Domain.Cfdi40.Models.Pagos20;
 /// <summary>
 /// Clase que implementa el nodo de los traslados de impuestos hechos por la operación
@@ -66,18 +68,18 @@ public class TrasladoP {
         if (nodoTrasladoP == null) return;
 
         decimal.TryParse(
-            nodoTrasladoP["BaseP"].Value,
+            nodoTrasladoP["BaseP"].Value, NumberStyles.Number, CultureInfo.InvariantCulture,
             out decimal basep
         );
 
         // Si no viene la tasa o cuota (exento de impuestos) se toma como cero.
         decimal.TryParse(
-            nodoTrasladoP["TasaOCuotaP"]?.Value ?? "0",
+            nodoTrasladoP["TasaOCuotaP"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture,
             out decimal tasaOcuotap
         );
 
         decimal.TryParse(
-            nodoTrasladoP["ImporteP"]?.Value ?? "0",
+            nodoTrasladoP["ImporteP"]?.Value ?? "0", NumberStyles.Number, CultureInfo.InvariantCulture,
             out decimal importep
         );
 
