@@ -1,3 +1,4 @@
+using System.Globalization;
 using Britevex.Analiza.Prx.Domain.Anexo24.Balanza13.Models;
 using Britevex.Analiza.Prx.Domain.Anexo24.Catalogo13.Models;
 using Britevex.Analiza.Prx.Domain.Cfdi40.Models;
@@ -156,6 +157,40 @@ public class PrxModelsTests
         Assert.Equal(new[] { "101", "201" }, balanza.Ctas.Select(c => c.NumCta));
         Assert.Equal((500m, 1300m), (balanza.Ctas[0].Debe, balanza.Ctas[0].SaldoFin));
         Assert.Equal(-50m, balanza.Ctas[1].SaldoFin);
+    }
+
+    [Fact]
+    public void Amounts_AreReadWithTheDot_UnderACultureWithADecimalComma()
+    {
+        var cultura = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+        try
+        {
+            var cfdi = new Comprobante(Factura);
+            Assert.Equal((300m, 340m, 16m), (cfdi.SubTotal, cfdi.Total, cfdi.Conceptos[1].Impuestos.Single().Traslados.Single().Importe.Value));
+            var balanza = new Balanza("""
+                {"BCE:Balanza": {"Version": "1.3", "RFC": "AAA010101AAA", "Mes": "02", "Anio": "2024", "TipoEnvio": "N",
+                  "BCE:Ctas": {"NumCta": "101", "SaldoIni": "1000.50", "Debe": "0", "Haber": "0", "SaldoFin": "1000.50"}}}
+                """);
+            Assert.Equal(1000.50m, balanza.Ctas.Single().SaldoIni);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = cultura;
+        }
+    }
+
+    [Fact]
+    public void Nomina_WithAnEmptyPaymentDate_IsStillRead()
+    {
+        var cfdi = new Comprobante("""
+            {"cfdi:Comprobante": {"Version": "4.0", "Fecha": "2024-05-15T18:00:00", "NoCertificado": "1", "SubTotal": "0", "Total": "0",
+              "TipoDeComprobante": "N", "cfdi:Complemento": {"nomina12:Nomina": {"Version": "1.2", "TipoNomina": "O", "FechaPago": "",
+                "FechaInicialPago": "2024-05-01", "FechaFinalPago": "2024-05-15", "NumDiasPagados": "15"}}}}
+            """);
+
+        var nomina = Assert.Single(cfdi.Nomina);
+        Assert.Equal((default(DateTime), new DateTime(2024, 5, 1)), (nomina.FechaPago, nomina.FechaInicialPago));
     }
 
     [Fact]
