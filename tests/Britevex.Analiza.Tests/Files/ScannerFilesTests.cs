@@ -173,6 +173,27 @@ public sealed class ScannerFilesTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task ScannerFiles_ABrokenZipOrANonXmlEntry_EndsInErroneos_AndTheRunGoesOn()
+    {
+        await Configurar();
+        var entrada = _opciones.ScanPathInput;
+        File.WriteAllText(Path.Combine(entrada, "roto.zip"), "no es un zip");
+        using (var zip = ZipFile.Open(Path.Combine(entrada, "mixto.zip"), ZipArchiveMode.Create))
+        using (var w = new StreamWriter(zip.CreateEntry("leeme.txt").Open())) w.Write("no es un comprobante");
+
+        await Ejecutar();
+
+        var archivos = await Archivos();
+        Assert.Equal(["leeme.txt", "roto.zip"], archivos.Keys.Order());
+        foreach (var nombre in archivos.Keys)
+        {
+            Assert.Equal(FileStatus.Erroneo, archivos[nombre].Status);
+            Assert.True(File.Exists(Path.Combine(_opciones.ScanPathOutput, "Erroneos", nombre)), nombre);
+        }
+        Assert.Empty(Directory.GetFiles(entrada));
+    }
+
+    [Fact]
     public async Task XmlEnLinea_CompanyFolder_IsTakenOnce_AndSkippedByItsHashNextRun()
     {
         // XML en Línea installed, with its LiteDB company list; the Configuraciones screen selects the company.
