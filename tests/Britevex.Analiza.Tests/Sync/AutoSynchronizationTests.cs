@@ -9,19 +9,21 @@ using static Britevex.Analiza.Tests.Sync.SyncSetup;
 
 namespace Britevex.Analiza.Tests.Sync;
 
-/// <summary>The "AutoSynchronization" job on the ADD company it is written for, over the current month, against the stand-in.</summary>
+/// <summary>The "AutoSynchronization" job on the ADD company with the selected company's RFC, over the current month, against the stand-in.</summary>
 public class AutoSynchronizationTests : IClassFixture<AppContainerFixture>
 {
     private readonly AppContainerFixture _app;
 
     public AutoSynchronizationTests(AppContainerFixture app) => _app = app;
 
-    [Fact]
-    public async Task AutoSynchronization_ConciliatesTheMonth_AndCreatesTheDatalakeOnlyCfdisInAdd()
+    [Theory]
+    [InlineData("Ferretera - v1.1")]
+    [InlineData("Empresa Uno de Prueba")]
+    public async Task AutoSynchronization_ConciliatesTheMonth_AndCreatesTheDatalakeOnlyCfdisInAdd(string nombre)
     {
         var usuario = await SignInAsync(_app);
         using var scope = _app.Services.CreateScope();
-        var empresa = (await scope.ServiceProvider.GetRequiredService<IAddCompaniesService>().GetCompaniesAsync()).Single(c => c.Name == "Ferretera - v1.1");
+        var empresa = (await scope.ServiceProvider.GetRequiredService<IAddCompaniesService>().GetCompaniesAsync()).Single(c => c.Name == nombre);
         usuario.SelectedCompany = new DtoCompany { Rfc = empresa.Rfc, LicenseId = usuario.IdentidadBritevex.LicenseId };
         var hoy = DateTime.Today;
         var (dlk, soloAdd) = (Cfdis.NewUuid(), Cfdis.NewUuid());
