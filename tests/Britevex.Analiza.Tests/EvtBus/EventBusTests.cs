@@ -55,6 +55,21 @@ public class EventBusTests
     }
 
     [Fact]
+    public async Task UnSubscribe_FromInsideAHandler_LetsThePublishReachTheOthers()
+    {
+        var bus = new EventBus();
+        int llamadas = 0;
+        SubscriptionToken propio = null;
+        propio = bus.Subscribe<EventoPrueba>((_, _) => { bus.UnSubscribe<EventoPrueba>(propio.SubscriptionId); return Task.CompletedTask; });
+        bus.Subscribe<EventoPrueba>((_, _) => { llamadas++; return Task.CompletedTask; });
+
+        await bus.Publish(new EventoPrueba(), EventArgs.Empty);
+
+        Assert.Equal(1, llamadas);
+        Assert.False(bus.HasSubscription<EventoPrueba>(propio.SubscriptionId));
+    }
+
+    [Fact]
     public void EventQueue_PullReturnsPushOrderAndEmptiesQueue()
     {
         var cola = new EventQueueService<EventoPrueba>();
