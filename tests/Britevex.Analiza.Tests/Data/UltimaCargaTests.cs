@@ -33,4 +33,23 @@ public class UltimaCargaTests
         Assert.Equal((1, 2, 0, 3), (resumen.Listo, resumen.Erroneo, resumen.OtroEstatus, resumen.Totales));
         Assert.Equal(new DateTime(2025, 1, 13, 21, 25, 0), resumen.FechaCarga);
     }
+
+    [Fact]
+    public async Task Summary_OfABatchEndingOverTime_TakesItsLatestEndAndItsError()
+    {
+        using var db = new TestDb();
+        using (var uow = db.NewUnitOfWork())
+        {
+            await uow.MetadataFileRepository.AddAsync(Archivo("a1", "B1", FileStatus.Listo, new DateTime(2025, 1, 10, 9, 0, 0)));
+            await uow.MetadataFileRepository.AddAsync(Archivo("b1", "B2", FileStatus.Erroneo, new DateTime(2025, 1, 13, 21, 20, 10), "Sin timbre"));
+            await uow.MetadataFileRepository.AddAsync(Archivo("b2", "B2", FileStatus.Listo, new DateTime(2025, 1, 13, 21, 25, 30)));
+            var enProceso = Archivo("b3", "B2", FileStatus.Processing, new DateTime(2025, 1, 13, 21, 26, 0));
+            enProceso.EndAt = null;
+            await uow.MetadataFileRepository.AddAsync(enProceso);
+        }
+
+        using var lectura = db.NewUnitOfWork();
+        var resumen = (await lectura.LastUploadExecutionSummaryRepository.GetAllAsync()).Single();
+        Assert.Equal((3, new DateTime(2025, 1, 13, 21, 25, 0), "Sin timbre"), (resumen.Totales, resumen.FechaCarga, resumen.ErrorComun));
+    }
 }
