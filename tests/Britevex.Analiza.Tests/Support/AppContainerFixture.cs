@@ -9,7 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Britevex.Analiza.Tests.Support;
 
 /// <summary>
-/// The container as the App builds it (001's appsettings.json through AddBritevexAnaliza), with only the
+/// The container as the App builds it (the shell's appsettings.json through AddBritevexAnaliza), with only the
 /// SQLite file moved to a temp path; the database is migrated. Outside servers: the stand-in on 127.0.0.1:9080.
 /// </summary>
 public sealed class AppContainerFixture : IDisposable
