@@ -84,14 +84,14 @@ public static class ServiceCollectionExtensions
         services.AddTransient<IAesCipher>(_ => new AesEncryptor(Environment.GetEnvironmentVariable("AI"), Environment.GetEnvironmentVariable("AII")));
         services.AddSingleton<IEventBus, EventBus>();
 
-        // Inicio de sesión (issue 6): AuthConfig sobre AuthConfigDefaults, usuario (uno por programa), renovación del token, sesión en SQLite
+        // Inicio de sesión: AuthConfig sobre AuthConfigDefaults, usuario (uno por programa), renovación del token, sesión en SQLite
         services.AddSingleton<IAuthConfig>(_ => new AuthConfig(configuration, AuthConfigDefaults.GetAll()));
         services.AddSingleton<LoginUser>();
         services.AddSingleton<ILoginUser>(sp => sp.GetRequiredService<LoginUser>());
         services.AddTransient<ITokenService, TokenService>();
         services.AddScoped<ISessionService, SesionService>();
 
-        // Nube (issue 7): API de Analiza, descargas JIT y pólizas sobre ApiUrlBase; datalake GraphQL; S3, ZIPs y apoyo
+        // Nube: API de Analiza, descargas JIT y pólizas sobre ApiUrlBase; datalake GraphQL; S3, ZIPs y apoyo
         void ApiUrlBase(IServiceProvider sp, HttpClient client) => client.BaseAddress = new Uri(sp.GetRequiredService<IApiAnalizaOptions>().ApiUrlBase);
         services.AddHttpClient<IBritevexAnalizaApiClient, BritevexAnalizaApiClient>(ApiUrlBase);
         services.AddHttpClient<IDownloadJitClient, DownloadJitClient>(ApiUrlBase);
@@ -108,7 +108,7 @@ public static class ServiceCollectionExtensions
         services.AddScoped<IFilesUploadedService, FilesUploadedRemoteService>();
         services.AddScoped<IAddService, AddService>();
 
-        // Pólizas (issue 10): barrido del Datalake por empresa vinculada → lotes en el Outbox → drainer al API
+        // Pólizas: barrido del Datalake por empresa vinculada → lotes en el Outbox → drainer al API
         services.AddHttpClient<ICfdiUuidSyncClient, CfdiUuidSyncClient>();
         services.AddHttpClient<IAddPolizaService, AddPolizaService>();
         services.AddScoped<IPolizaIndiceProvider, PolizaIndiceProvider>();
@@ -122,13 +122,13 @@ public static class ServiceCollectionExtensions
         services.AddScoped<PolizaOutboxDrainer>();
         services.AddScoped<IPolizaOutboxDrainer>(sp => sp.GetRequiredService<PolizaOutboxDrainer>());
 
-        // Sincronización (issue 8): conciliación ADD ⇄ nube y sus jobs (AddSynchronizationLockService es estático; IZipAggregationService arriba)
+        // Sincronización: conciliación ADD ⇄ nube y sus jobs (AddSynchronizationLockService es estático; IZipAggregationService arriba)
         services.AddScoped<ISynchronizationService, SynchronizationService>();
         services.AddScoped<ICompanySynchronizationJob, CompanySynchronizationJob>();
         services.AddScoped<IPendingSyncJobsWorker, PendingSyncJobsWorker>();
         services.AddScoped<ISynchronizationJob, SynchronizationJob>();
 
-        // Archivos (issue 9): configuración del escáner, escaneo de carpetas y de XML en Línea, validación, carga (ZIP / archivo), fin de proceso y última carga
+        // Archivos: configuración del escáner, escaneo de carpetas y de XML en Línea, validación, carga (ZIP / archivo), fin de proceso y última carga
         services.AddSingleton<IConfiguracionesService, ConfiguracionesService>();
         services.AddSingleton<IXmlEnLineaService, XmlEnLineaService>();
         services.AddScoped<IScannerFilesJob, ScannerFilesJob>();
