@@ -189,15 +189,8 @@ public partial class MainWindow : FWindow
                 };
                 bwLogin.RunWorkerCompleted += async (s, bwLoginArgs) =>
                 {
-                    // An error or a false or null result ends the application before any sign-in step.
-                    if (bwLoginArgs.Error != null || !(bool)(bwLoginArgs.Result ?? false))
-                    {
-                        viewModel.Unnocupied();
-                        System.Windows.MessageBox.Show("No se pudo iniciar sesión correctamente, se cerrará la aplicación", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
-                        System.Windows.Application.Current.Shutdown();
-                        return;
-                    }
-                    if ((bool)(bwLoginArgs.Result ?? false))
+                    // Only a true result without error signs in; an error or a false or null result ends the application.
+                    if (bwLoginArgs.Error == null && (bool)(bwLoginArgs.Result ?? false))
                     {
                         viewModel.LoginSuccess = await viewModel.LoginUser.GetIdentity(viewModel.LoginUser.UserCode);
 
@@ -227,6 +220,12 @@ public partial class MainWindow : FWindow
                         viewModel.Unnocupied();
                         _loginSuccessfullyCompleted = true;
                         ActivateTrayIcon();
+                    }
+                    else
+                    {
+                        viewModel.Unnocupied();
+                        System.Windows.MessageBox.Show("No se pudo iniciar sesión correctamente, se cerrará la aplicación", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
+                        System.Windows.Application.Current.Shutdown();
                     }
                 };
 
