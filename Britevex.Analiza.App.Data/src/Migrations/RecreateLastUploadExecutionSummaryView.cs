@@ -18,47 +18,21 @@ namespace Britevex.Analiza.App.Data.Migrations
         protected override void Up(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.Sql("DROP VIEW LastUploadExecutionSummary");
-            migrationBuilder.Sql(
-           @"
-               CREATE VIEW LastUploadExecutionSummary as 
-                   WITH GroupedData AS (
-                       SELECT
-                           Status,
-                           MAX(strftime('%Y-%m-%d %H:%M', EndAt)) AS EndAtGroup,
-                           BatchId,
-                           COUNT(*) AS FileCount,
-                           min(ErrorMessage) as ErrorMessage
-                       FROM
-                           main.Archivos
-                       GROUP BY
-                           Status,
-                           BatchId
-                   )
-                   SELECT
-                       BatchId,
-                       MAX(EndAtGroup) as FechaCarga,
-                       SUM(CASE WHEN Status = 'Listo' THEN FileCount ELSE 0 END) AS Listo,
-                       SUM(CASE WHEN Status = 'Erroneo' THEN FileCount ELSE 0 END) AS Erroneo,
-                       SUM(CASE WHEN Status <> 'Listo' AND Status <> 'Erroneo' THEN FileCount ELSE 0 END  ) As OtroEstatus,
-                       SUM(FileCount) as Totales,
-                       MIN(ErrorMessage) as ErrorComun
-                   FROM
-                       GroupedData
-                   GROUP BY
-                       BatchId
-                   ORDER BY
-                       MAX(EndAtGroup) desc
-                   LIMIT 1;
-            "
-            );
+            migrationBuilder.Sql(CreateView(fechaCarga: "MAX(EndAtGroup)", errorComun: "MIN(ErrorMessage)"));
         }
 
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.Sql("DROP VIEW LastUploadExecutionSummary");
-            migrationBuilder.Sql(
-           @"
+            migrationBuilder.Sql(CreateView(fechaCarga: "EndAtGroup", errorComun: "ErrorMessage"));
+        }
+
+        /// <summary>
+        /// The view as CreateLastUploadExecutionSummaryView writes it, with the batch's date (also its order) and
+        /// common error given.
+        /// </summary>
+        private static string CreateView(string fechaCarga, string errorComun) => $@"
                CREATE VIEW LastUploadExecutionSummary as 
                    WITH GroupedData AS (
                        SELECT
@@ -75,21 +49,19 @@ namespace Britevex.Analiza.App.Data.Migrations
                    )
                    SELECT
                        BatchId,
-                       EndAtGroup as FechaCarga,
+                       {fechaCarga} as FechaCarga,
                        SUM(CASE WHEN Status = 'Listo' THEN FileCount ELSE 0 END) AS Listo,
                        SUM(CASE WHEN Status = 'Erroneo' THEN FileCount ELSE 0 END) AS Erroneo,
                        SUM(CASE WHEN Status <> 'Listo' AND Status <> 'Erroneo' THEN FileCount ELSE 0 END  ) As OtroEstatus,
                        SUM(FileCount) as Totales,
-                       ErrorMessage as ErrorComun
+                       {errorComun} as ErrorComun
                    FROM
                        GroupedData
                    GROUP BY
                        BatchId
                    ORDER BY
-                       EndAtGroup desc
+                       {fechaCarga} desc
                    LIMIT 1;
-            "
-            );
-        }
+            ";
     }
 }
