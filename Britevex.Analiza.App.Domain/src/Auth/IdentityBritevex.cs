@@ -121,7 +121,7 @@ namespace Britevex.Analiza.App.Domain.Auth
         /// Tenant ID.
         /// </summary>
         [IgnoreDataMember]
-        public DateTime? TenantId { get; private set; }
+        public Guid? TenantId { get; private set; }
 
         /// <summary>
         /// Identity ID.
@@ -172,7 +172,7 @@ namespace Britevex.Analiza.App.Domain.Auth
             // hour later.
             Expiration = NotBeforeDate.Value.AddSeconds(exp - notBefore);
             // TenantId and IdentityId stay null when their claim is missing or does not parse.
-            TenantId = DateTime.TryParse(Claims.FirstOrDefault(c => c.Key == "tid")?.Value, out var tenant) ? tenant : null;
+            TenantId = Guid.TryParse(Claims.FirstOrDefault(c => c.Key == "tid")?.Value, out var tenant) ? tenant : null;
             IdentityId = Guid.TryParse(Claims.FirstOrDefault(c => c.Key == "extension_BriteVexID")?.Value, out var identity) ? identity : null;
             LicenseId = Claims.FirstOrDefault(c => c.Key == "extension_LicenseID")?.Value ?? string.Empty;
 

@@ -49,6 +49,7 @@ public class SignInTests
         Assert.Equal("usuario.prueba@example.com", identidad.Email);
         Assert.Equal("7a1e5b3c-2d4f-4a6b-8c9d-0e1f2a3b4c5d", identidad.LicenseId);
         Assert.Equal(Guid.Parse("3d9f1c2b-8e7a-4b6c-a5d4-1e2f3a4b5c6d"), identidad.IdentityId);
+        Assert.Equal(Guid.Parse("0f3b6e2a-5c4d-4e8f-9a1b-7c2d3e4f5a6b"), identidad.TenantId);
         Assert.Equal(identidad.IdToken, (await SesionGuardada(app.Services)).IdToken);
 
         // Second start of the program on the same database: the session is active.
