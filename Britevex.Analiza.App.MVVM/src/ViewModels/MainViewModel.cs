@@ -80,13 +80,12 @@ public partial class MainViewModel : ObservableObject
         var iconId = configuracionRoot.GetValue<string>("IconId");
         var environment = configuracionRoot.GetValue<string>("AnalizaEnvironment");
 
-        // Every menu command except ShowConfiguraciones goes through the admin check, so the
-        // configuraciones view opens directly for any user.
+        // Every menu command goes through the admin check.
         ShowDashboard = new RelayCommand(() => RedirectToWithSecurityBrain(_locator.DashboardViewModel));
         ShowGestorXml = new RelayCommand(() => RedirectToWithSecurityBrain(_locator.GestorXmlViewModel));
         ShowIndicadores = new RelayCommand(() => RedirectToWithSecurityBrain(_locator.IndicadoresViewModel));
         ShowConexiones = new RelayCommand(() => RedirectToWithSecurityBrain(_locator.ConexionesViewModel));
-        ShowConfiguraciones = new RelayCommand(() => ContentView = _viewManager.GetView(_locator.ConfiguracionesViewModel));
+        ShowConfiguraciones = new RelayCommand(() => RedirectToWithSecurityBrain(_locator.ConfiguracionesViewModel));
         ShowSincronizacionAdd = new RelayCommand(() => RedirectToWithSecurityBrain(_locator.SincronizacionAddViewModel));
 
         LoginUser = loginUser;

@@ -1,6 +1,6 @@
 /*
  * Acts as the shell view model: it holds the state the main window binds to (the current content
- * view, busy flag and message, user, tray icon, companies, version) and sends most navigation
+ * view, busy flag and message, user, tray icon, companies, version) and sends all navigation
  * through an admin check that shows non-admins the auditor view. The constructor wires the
  * commands, subscribes to the busy bus and to processing-file events, builds the child view models
  * and starts a 60-second timer that probes the companies service and reflects the result in the
@@ -41,8 +41,7 @@ namespace Britevex.Analiza.App.MVVM.ViewModels;
 public partial class MainViewModel : ObservableObject
 {
     /// <summary>
-    /// Every navigation command replaces this view: Configuraciones assigns it directly, the rest
-    /// go through RedirectToWithSecurityBrain.
+    /// Every navigation command replaces this view through RedirectToWithSecurityBrain.
     /// </summary>
     [ObservableProperty] private UserControl _contentView;
     /// <summary>
@@ -155,10 +154,9 @@ public partial class MainViewModel : ObservableObject
             RedirectToWithSecurityBrain(_locator.ConexionesViewModel);
         });
 
-        // No admin check here, so non-admins can open Configuraciones too.
         ShowConfiguraciones = new RelayCommand(() =>
         {
-            ContentView = _viewManager.GetView(_locator.ConfiguracionesViewModel);
+            RedirectToWithSecurityBrain(_locator.ConfiguracionesViewModel);
         });
 
         ShowSincronizacionAdd = new RelayCommand(() =>
